@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using Synoro.Core.Internal;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using Synoro.Core.Internal.CallbackDelegates;
+using static Synoro.Core.Internal.CallbackDelegates;
 
 namespace Synoro.Core
 {

@@ -5,7 +5,7 @@ using Synoro.Core.Internal;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using Synoro.Core.Internal.CallbackDelegates;
+using static Synoro.Core.Internal.CallbackDelegates;
 using System.Runtime.CompilerServices;
 using System.Security.Permissions;
 

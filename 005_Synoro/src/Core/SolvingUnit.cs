@@ -5,7 +5,7 @@ using Synoro.Core.Internal;
 using InteropDotNet;
 using System.Runtime.CompilerServices;
 using System.Security.Permissions;
-using Synoro.Core.Internal.CallbackDelegates;
+using static Synoro.Core.Internal.CallbackDelegates;
 
 namespace Synoro.Core
 {

@@ -270,7 +270,7 @@ namespace Synoro.Core.Internal
     /// The enum crosses as its underlying integer. Its members must keep the same numeric values as
     /// the native enumeration.
     /// </summary>
-    public void CommandLineOptimizer_DefaultPrintTerminationReason(IntPtr nativeObj, Synoro.Core.Internal.TerminationReason reason) {
+    public void CommandLineOptimizer_DefaultPrintTerminationReason(IntPtr nativeObj, Synoro.Core.TerminationReason reason) {
       CommandLineOptimizer_DefaultPrintTerminationReasonField(nativeObj, reason);
     }
     public void CommandLineOptimizer_DefaultPrintSummary(IntPtr nativeObj) {
@@ -373,7 +373,7 @@ namespace Synoro.Core.Internal
     /// The enum is passed by value as its underlying integer type.
     /// </summary>
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
-    public delegate void CommandLineOptimizer_DefaultPrintTerminationReasonDelegate(IntPtr nativeObj, Synoro.Core.Internal.TerminationReason reason);
+    public delegate void CommandLineOptimizer_DefaultPrintTerminationReasonDelegate(IntPtr nativeObj, Synoro.Core.TerminationReason reason);
     [UnmanagedFunctionPointer(CallingConvention.Cdecl)]
     public delegate void CommandLineOptimizer_DestroyDelegate(IntPtr nativeObj);
     /// <summary>

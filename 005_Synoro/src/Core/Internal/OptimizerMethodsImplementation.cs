@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using Synoro.Core.Internal;
-using Synoro.Core.MultiObjective;
 using InteropDotNet;
 using CallingConvention = System.Runtime.InteropServices.CallingConvention;
 using CharSet = System.Runtime.InteropServices.CharSet;
