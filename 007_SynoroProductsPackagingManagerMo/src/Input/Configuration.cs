@@ -1,7 +1,6 @@
 using System.Runtime.Serialization;
 using System.Web.Script.Serialization;
 using Synoro.Products.Validation;
-using Synoro.Products.Validation.Plausibility;
 
 namespace Synoro.Products.PackagingManager.Model.Input
 {

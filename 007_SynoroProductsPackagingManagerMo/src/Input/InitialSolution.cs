@@ -1,9 +1,6 @@
 using System;
 using Synoro.Products.PackagingManager.Model.Output;
 using Synoro.Products.Validation;
-using Synoro.Products.Validation.Input;
-using Synoro.Products.Validation.Plausibility;
-using Synoro.Products.Validation.Plausibility.Input;
 using System.Collections.Generic;
 using System.Linq;
 using System.Web.Script.Serialization;
@@ -250,7 +247,7 @@ namespace Synoro.Products.PackagingManager.Model.Input
         public Item GetItem(string id)
         {
             Item item = null;
-            for (var i = 0; i < mInput.Items.Count; i++)
+            for (var i = 0; i < mInput.Items.Length; i++)
             {
                 if (mInput.Items[i].ID == id)
                 {

@@ -141,6 +141,7 @@ namespace Synoro.Products.PackagingManager.Model.Input
 		/// The user given initial solution.
 		/// If no initial solution is given this field is null.
 		/// </summary>
+		[DataMember(Name = "InitialSolution")]
 		public InitialSolution InitialSolution { get; set; }
 
 		/// <summary>

@@ -183,7 +183,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
         /// Reverses AddItem. When a lower layer is given, its empty ground under the footprint
         /// becomes empty here again before the footprint leaves Occupied.
         /// </summary>
-        public void RemoveItem(Solution s, IAssignableElement item, FreeSpaceLayer lowerLayerToCopy)
+        public void RemoveItem(Solution s, IAssignableElement item, FreeSpaceLayer lowerLayerToCopy = null)
         {
             int x1 = item.Location.X;
             int y1 = item.Location.Y;
@@ -710,7 +710,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
             return;
         }
 
-        public void GetObstacles(ref List<Rectangle> obstacles, List<Rectangle> addOccupied, List<Rectangle> addFreeSpace)
+        public void GetObstacles(ref List<Rectangle> obstacles, List<Rectangle> addOccupied, List<Rectangle> addFreeSpace = null)
         {
             // The shared cached list is replaced by a copy before any change, so callers can add
             // and remove obstacles without touching this layer.

@@ -257,7 +257,10 @@ namespace Synoro.Products.PackagingManager.Model.Output
             OutputIndex = index;
             EnclosingPackageIndex = enclosingIndex;
 			Index = p.Index;
+            // The package's name in the output is its 1-based position there.
+            ID = (index + 1).ToString();
             PackageType = p.PackageType;
+            Orders = p.Orders;
             // Each assignment is converted through CreateOutputElement rather than shared with the
             // source package.
             Assignments = new List<IAssignableElement>(p.Assignments.Count());

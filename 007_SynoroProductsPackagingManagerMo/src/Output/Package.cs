@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization;
 using Synoro.Products.PackagingManager.Model.Input;
-using Synoro.Validation;
 using PackageType = Synoro.Products.PackagingManager.Model.Input.PackageType;
 
 namespace Synoro.Products.PackagingManager.Model.Output
@@ -335,7 +334,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
                 {
                     // Unless rotation is free, an item is tipped onto its length only when length
                     // is the smaller footprint side.
-                    if (pt == PositioningType.FreeRotation || l < b)
+                    if (pt == PositioningType.Any || l < b)
                     {
                         for (int i = 0; i < FreeSpaces.Count; i++)
                         {
@@ -368,7 +367,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
                 if (b != h)
                 {
                     // Same rule for tipping onto the width side.
-                    if (pt == PositioningType.FreeRotation || b < l)
+                    if (pt == PositioningType.Any || b < l)
                     {
                         for (int i = 0; i < FreeSpaces.Count; i++)
                         {
@@ -1116,6 +1115,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
         {
             bool checkViolations = violations != null;
 
+            NrOverweightFromAbove = 0;
             CheckWeightFromAbove(s, violations);
 
             SetOrders(s);
@@ -1125,6 +1125,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
             if (s.InitialSolution != null) SetSimilarity(s);
 
             NrPackageClassErrors = 0;
+            NrPositioningErrors = 0;
             Invalidity = 0;
             double numerator = 0;
             double itemAllocationHeightPart = 0;
@@ -1252,8 +1253,6 @@ namespace Synoro.Products.PackagingManager.Model.Output
                 }
             }
 
-            // NrPositioningErrors is never reset in this method, so repeated Update calls keep
-            // adding to it.
             Invalidity+= NrPositioningErrors + NrPackageClassErrors + NrInvisibleAssignments*10 + NrItemsAboveErrors
                 + NrWeightAboveErrors + NrStackLevelErrors;
 

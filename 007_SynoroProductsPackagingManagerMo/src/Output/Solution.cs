@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Synoro.Core;
 using Synoro.Products.PackagingManager.Model.Input;
+using InputData = Synoro.Products.PackagingManager.Model.Input.InputData;
 using Synoro.Util;
 
 namespace Synoro.Products.PackagingManager.Model.Output
@@ -630,6 +631,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
             mOrderGroupingValue = 0;
             mNrInvisiblePackages = 0;
             NrPositioningErrors = 0;
+            Overweight = 0;
 
             var con = Input.Configuration;
 
@@ -747,6 +749,10 @@ namespace Synoro.Products.PackagingManager.Model.Output
                 if (p.GetIdleCapacity(this) >= 0)
                 {
                     mIdleCapacity += p.GetIdleCapacity(this);
+                }
+                else
+                {
+                    Overweight -= p.GetIdleCapacity(this);
                 }
             }
 

@@ -51,7 +51,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ItemHeight} supports maximum 5 decimal places..
+        ///   Looks up a localized string similar to The item height must not be 0..
         /// </summary>
         public static string DataValidation_MsgBox_InsertItemHeight_Text {
             get {
@@ -60,7 +60,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {ItemId} supports a maximum of 30 characters..
+        ///   Looks up a localized string similar to Please enter an item id..
         /// </summary>
         public static string DataValidation_MsgBox_InsertItemId_Text {
             get {
@@ -69,7 +69,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {ItemIsStackable} could not be converted into a Boolean..
+        ///   Looks up a localized string similar to The item's stackable value could not be converted into a Boolean..
         /// </summary>
         public static string DataValidation_MsgBox_InsertItemIsStackable_Text {
             get {
@@ -78,7 +78,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {ItemLength} supports maximum 5 decimal places..
+        ///   Looks up a localized string similar to The item length must not be 0..
         /// </summary>
         public static string DataValidation_MsgBox_InsertItemLength_Text {
             get {
@@ -87,7 +87,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {ItemPositioning} could not be converted into a PositioningType..
+        ///   Looks up a localized string similar to The item's positioning could not be converted into a positioning type..
         /// </summary>
         public static string DataValidation_MsgBox_InsertItemPositioning_Text {
             get {
@@ -96,7 +96,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {ItemValidPackageClass} could not be converted into a PackageClass..
+        ///   Looks up a localized string similar to The item's package class is not the package class of any package type..
         /// </summary>
         public static string DataValidation_MsgBox_InsertItemValidPackageClass_Text {
             get {
@@ -105,7 +105,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {ItemWidth} supports maximum 5 decimal places..
+        ///   Looks up a localized string similar to The item width must not be 0..
         /// </summary>
         public static string DataValidation_MsgBox_InsertItemWidth_Text {
             get {
@@ -114,7 +114,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {MaxRelWeightFromAbove} supports maximum 1 decimal place..
+        ///   Looks up a localized string similar to Please enter the maximum relative weight from above..
         /// </summary>
         public static string DataValidation_MsgBox_InsertMaxRelWeightFromAbove_Text {
             get {
@@ -123,7 +123,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {MinRelBearingSurface} supports maximum 1 decimal place..
+        ///   Looks up a localized string similar to Please enter the minimum relative bearing surface..
         /// </summary>
         public static string DataValidation_MsgBox_InsertMinRelBearingSurface_Text {
             get {
@@ -132,7 +132,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Each order should have at least one item..
+        ///   Looks up a localized string similar to The first row of the orders must have an order id..
         /// </summary>
         public static string DataValidation_MsgBox_InsertOrderIdFirstRow_Text {
             get {
@@ -141,7 +141,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ItemCount could not be converted into an Integer..
+        ///   Looks up a localized string similar to The number of units must be at least 1..
         /// </summary>
         public static string DataValidation_MsgBox_InsertOrderItemCount_Text {
             get {
@@ -150,7 +150,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {OrderMultiOrderPackaging} could not be converted into a Boolean..
+        ///   Looks up a localized string similar to The order's multi-order packaging value could not be converted into a Boolean..
         /// </summary>
         public static string DataValidation_MsgBox_InsertOrderMultiOrderPackaging_Text {
             get {
@@ -159,7 +159,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to ValidItem could not be converted into an Integer..
+        ///   Looks up a localized string similar to The item is not in the items table..
         /// </summary>
         public static string DataValidation_MsgBox_InsertOrderValidItem_Text {
             get {
@@ -168,7 +168,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {PackageTypeHeight} supports maximum 5 decimal places..
+        ///   Looks up a localized string similar to The package type height must not be 0..
         /// </summary>
         public static string DataValidation_MsgBox_InsertPackageTypeHeight_Text {
             get {
@@ -177,7 +177,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {PackageTypeId} supports a maximum of 30 characters..
+        ///   Looks up a localized string similar to Please enter a package type id..
         /// </summary>
         public static string DataValidation_MsgBox_InsertPackageTypeId_Text {
             get {
@@ -186,7 +186,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {PackageTypeIsCentered} could not be converted into a Boolean..
+        ///   Looks up a localized string similar to The package type's centered value could not be converted into a Boolean..
         /// </summary>
         public static string DataValidation_MsgBox_InsertPackageTypeIsCentered_Text {
             get {
@@ -195,7 +195,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {PackageTypeIsSpreaded} could not be converted into a Boolean..
+        ///   Looks up a localized string similar to The package type's spreaded value could not be converted into a Boolean..
         /// </summary>
         public static string DataValidation_MsgBox_InsertPackageTypeIsSpreaded_Text {
             get {
@@ -204,7 +204,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {PackageTypeIsStackable} could not be converted into a Boolean..
+        ///   Looks up a localized string similar to The package type's stackable value could not be converted into a Boolean..
         /// </summary>
         public static string DataValidation_MsgBox_InsertPackageTypeIsStackable_Text {
             get {
@@ -213,7 +213,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {PackageTypeLength} supports maximum 5 decimal places..
+        ///   Looks up a localized string similar to The package type length must not be 0..
         /// </summary>
         public static string DataValidation_MsgBox_InsertPackageTypeLength_Text {
             get {
@@ -222,7 +222,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {PackageTypePackingDirection} could not be converted into a PackingDirection..
+        ///   Looks up a localized string similar to The package type's packing direction could not be converted into a packing direction..
         /// </summary>
         public static string DataValidation_MsgBox_InsertPackageTypePackingDirection_Text {
             get {
@@ -231,7 +231,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {PackageTypePositioning} could not be converted into a PositioningType..
+        ///   Looks up a localized string similar to The package type's positioning could not be converted into a positioning type..
         /// </summary>
         public static string DataValidation_MsgBox_InsertPackageTypePositioning_Text {
             get {
@@ -240,7 +240,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {PackageTypeWidth} supports maximum 5 decimal places..
+        ///   Looks up a localized string similar to The package type width must not be 0..
         /// </summary>
         public static string DataValidation_MsgBox_InsertPackageTypeWidth_Text {
             get {
@@ -249,7 +249,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Is there at least one row in the PackageTypes?.
+        ///   Looks up a localized string similar to No package type of the item's package class is large enough for the item..
         /// </summary>
         public static string DataValidation_MsgBox_NoPackageInItemDimension_Text {
             get {
@@ -258,7 +258,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Is there at least one row in the PackageTypes?.
+        ///   Looks up a localized string similar to No package type of the required package class {0} is large enough for this package type..
         /// </summary>
         public static string DataValidation_MsgBox_NoPackageInSubPackageDimension_Text {
             get {
@@ -276,7 +276,7 @@ namespace Synoro.Products.PackagingManager.Model.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {RequiredPacking} Could not be converted into a PackageClass..
+        ///   Looks up a localized string similar to The required packing could not be converted into a package class..
         /// </summary>
         public static string DataValidation_MsgBox_RequiredPackingUnknownPackageClass_Text {
             get {
