@@ -24,7 +24,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
         /// <param name="keepPosition">Indicates whether the positions of the
         /// items should be kept when the package type changes.</param>
         protected ChangePackageTypeUnit(bool keepPosition)
-        : base(ParallelizationType.DESTRUCTIVE) {
+        : base(ParallelizationType.Exclusive) {
             // Keeping positions copies item locations into the new type where they fit; otherwise
             // items are repacked from scratch.
             mKeepPositions = keepPosition;
@@ -51,7 +51,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
         /// is found.
         /// </summary>
         public override bool Work(Solution s) {
-            InputData input = s.Value;
+            InputData input = s.Input;
             Package pk = GetPackage(s);
             if (pk == null) {
                 return false;

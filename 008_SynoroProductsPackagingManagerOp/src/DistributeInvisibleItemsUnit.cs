@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Synoro.Core;
-using Synoro.Products.PackagingManager.Model.Core;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;
 
@@ -57,7 +56,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
         protected override List<IAssignableElement> GetAssignments(Package p, Solution s)
         {
             List<IAssignableElement> assignments = new List<IAssignableElement>(p.NrInvisibleAssignments);
-            Direction[] pDir = {Direction.Front, Direction.Side, Direction.Top};
+            Direction[] pDir = {Direction.Length, Direction.Width, Direction.Height};
             for (int i = 0; i < p.InvisibleAssignments.Count; i++)
             {
                 // Null slots in the list are skipped, so the result can be shorter than
@@ -70,28 +69,28 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                     assignments.Add(a);
                     if (mRotate)
                     {
-                        if (a.GetAvailablePositioning(s) == PositioningType.Free)
+                        if (a.GetAvailablePositioning(s) == PositioningType.Rotatable)
                         {
                             if (mRandom.Next(0, 2) == 0)
                             {
-                                a.Rotate(Direction.Top);
+                                a.Rotate(Direction.Height);
                             }
                         }
-                        else if (a.GetAvailablePositioning(s) == PositioningType.Horizontal)
+                        else if (a.GetAvailablePositioning(s) == PositioningType.Any)
                         {
                             mRandom.RandomShuffle(pDir);
                             a.SetPositioning(pDir);
                         }
-                        else if (a.GetAvailablePositioning(s) == PositioningType.Vertical)
+                        else if (a.GetAvailablePositioning(s) == PositioningType.TiltableLight)
                         {
                             // Front = Vertical
                             mRandom.RandomShuffle(pDir);
                             // A positive difference makes Front the side to keep out of the last
                             // slot, a negative one Side; zero leaves the shuffled order as it is.
-                            int networkDirection = a.GetOriginalSide(s, Direction.Front) - a.GetOriginalSide(s, Direction.Side);
+                            int networkDirection = a.GetOriginalSide(s, Direction.Length) - a.GetOriginalSide(s, Direction.Width);
                             if (networkDirection != 0)
                             {
-                                Direction notOriginalDirection = networkDirection > 0 ? Direction.Front : Direction.Side;
+                                Direction notOriginalDirection = networkDirection > 0 ? Direction.Length : Direction.Width;
                                 // If that side landed last it swaps with the middle entry, so it
                                 // is never third; for example Top, Side, Front becomes Top, Front,
                                 // Side.

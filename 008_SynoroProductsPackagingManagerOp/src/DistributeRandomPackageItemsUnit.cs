@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Synoro.Core;
-using Synoro.Products.PackagingManager.Model.Core;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;
 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Synoro.Core;
-using Synoro.Products.PackagingManager.Model.Core;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;
 using Synoro.Products.PackagingManager.Optimizer.SolvingUnits;
@@ -73,7 +72,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
         protected override List<IAssignableElement> GetAssignments(Package p, Solution s)
         {
             List<IAssignableElement> assignments = new List<IAssignableElement>(p.NrAssignments);
-            Direction[] pDir = {Direction.Front, Direction.Side, Direction.Top};
+            Direction[] pDir = {Direction.Length, Direction.Width, Direction.Height};
             for (int i = 0; i < p.Assignments.Count; i++)
             {
                 if (p.Assignments[i] != null)
@@ -82,29 +81,29 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                     assignments.Add(a);
                     // Free items are turned about Top half of the time; Horizontal ones get a
                     // random order of all three directions.
-                    if (a.GetAvailablePositioning(s) == PositioningType.Free)
+                    if (a.GetAvailablePositioning(s) == PositioningType.Rotatable)
                     {
                         if (mRandom.Next(0, 2) == 0)
                         {
-                            a.Rotate(Direction.Top);
+                            a.Rotate(Direction.Height);
                         }
                     }
-                    else if (a.GetAvailablePositioning(s) == PositioningType.Horizontal)
+                    else if (a.GetAvailablePositioning(s) == PositioningType.Any)
                     {
                         mRandom.RandomShuffle(pDir);
                         a.SetPositioning(pDir);
                     }
-                    else if (a.GetAvailablePositioning(s) == PositioningType.Vertical)
+                    else if (a.GetAvailablePositioning(s) == PositioningType.TiltableLight)
                     {
                         // Front = Vertical
                         mRandom.RandomShuffle(pDir);
                         // A positive difference keeps Front out of the last slot, a negative one
                         // Side, by swapping it with the middle entry; zero leaves the shuffle as
                         // it is.
-                        int networkDirection = a.GetOriginalSide(s, Direction.Front) - a.GetOriginalSide(s, Direction.Side);
+                        int networkDirection = a.GetOriginalSide(s, Direction.Length) - a.GetOriginalSide(s, Direction.Width);
                         if (networkDirection != 0)
                         {
-                            Direction notOriginalDirection = networkDirection > 0 ? Direction.Front : Direction.Side;
+                            Direction notOriginalDirection = networkDirection > 0 ? Direction.Length : Direction.Width;
                             if (pDir[2] == notOriginalDirection)
                             {
                                 pDir[2] = pDir[1];

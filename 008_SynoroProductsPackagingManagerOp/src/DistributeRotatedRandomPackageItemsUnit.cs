@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Synoro.Core;
-using Synoro.Products.PackagingManager.Model.Core;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;
 
@@ -47,36 +46,36 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
         {
             // Capacity comes from Assignments.Count including null slots, which are skipped below.
             List<IAssignableElement> assignments = new List<IAssignableElement>(p.Assignments.Count);
-            Direction[] pDir = {Direction.Front, Direction.Side, Direction.Top};
+            Direction[] pDir = {Direction.Length, Direction.Width, Direction.Height};
             for (int i = 0; i < p.Assignments.Count; i++)
             {
                 if (p.Assignments[i] != null)
                 {
                     IAssignableElement a = p.Assignments[i].Copy();
                     assignments.Add(a);
-                    if (a.GetAvailablePositioning(s) == PositioningType.Free)
+                    if (a.GetAvailablePositioning(s) == PositioningType.Rotatable)
                     {
                         if (mRandom.Next(0, 2) == 0)
                         {
-                            a.Rotate(Direction.Top);
+                            a.Rotate(Direction.Height);
                         }
                     }
-                    else if (a.GetAvailablePositioning(s) == PositioningType.Horizontal)
+                    else if (a.GetAvailablePositioning(s) == PositioningType.Any)
                     {
                         mRandom.RandomShuffle(pDir);
                         a.SetPositioning(pDir);
                     }
-                    else if (a.GetAvailablePositioning(s) == PositioningType.Vertical)
+                    else if (a.GetAvailablePositioning(s) == PositioningType.TiltableLight)
                     {
                         // Front = Vertical
                         mRandom.RandomShuffle(pDir);
                         // A positive difference keeps Front out of the last slot, a negative one
                         // Side; the pDir array is reused, so each item's shuffle starts from the
                         // last item's order.
-                        int networkDirection = a.GetOriginalSide(s, Direction.Front) - a.GetOriginalSide(s, Direction.Side);
+                        int networkDirection = a.GetOriginalSide(s, Direction.Length) - a.GetOriginalSide(s, Direction.Width);
                         if (networkDirection != 0)
                         {
-                            Direction notOriginalDirection = networkDirection > 0 ? Direction.Front : Direction.Side;
+                            Direction notOriginalDirection = networkDirection > 0 ? Direction.Length : Direction.Width;
                             if (pDir[2] == notOriginalDirection)
                             {
                                 pDir[2] = pDir[1];

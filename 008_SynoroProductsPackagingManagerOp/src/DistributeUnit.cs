@@ -19,7 +19,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
 		protected bool mCheckWeight;
 		protected bool mDistributeAll;
 
-		protected DistributeUnit(bool checkWeight, bool distributeAll) : base(ParallelizationType.Full)
+		protected DistributeUnit(bool checkWeight, bool distributeAll) : base(ParallelizationType.Parallel)
 		{
 			mCheckWeight = checkWeight;
 			mDistributeAll = distributeAll;

@@ -17,7 +17,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
 		private bool mCheckWeight;
 		private Randomizer mRandom = new Randomizer();
 
-		public JoinSameOrderItemsUnit(bool checkWeight) : base(ParallelizationType.Full)
+		public JoinSameOrderItemsUnit(bool checkWeight) : base(ParallelizationType.Parallel)
 		{
 			mCheckWeight = checkWeight;
 		}

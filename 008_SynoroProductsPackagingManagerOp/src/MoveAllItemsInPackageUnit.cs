@@ -17,7 +17,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
         #region Initialize
 
         protected MoveAllItemsInPackageUnit()
-            : base(ParallelizationType.ParallelProcessor)
+            : base(ParallelizationType.Parallel)
         {
 
         }

@@ -1,4 +1,3 @@
-using Synoro.Common.Random;
 using Synoro.Core;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;
@@ -200,30 +199,30 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
 
         /// <summary>
         /// Builds the orientation triples (length, width and upright axis), placing lower resulting
-        /// heights first. Cubes and PackMax items keep only the current pose.
-        /// FixedPositioningPriorityWidth allows only the length/width swap.
+        /// heights first. Cubes and Fix items keep only the current pose.
+        /// Rotatable allows only the length/width swap.
         /// </summary>
         private List<Direction[]> GetDirectionCombinations(Solution s, IAssignableElement ae) {
             List<Direction[]> ret = new List<Direction[]>();
-            ret.Add(new Direction[] { Direction.LENGTH, Direction.WIDTH, Direction.HEIGHT });
+            ret.Add(new Direction[] { Direction.Length, Direction.Width, Direction.Height });
 
-            if (ae.GetAvailablePositioning(s, null) == PositioningType.PackMax || (ae.GetLength(s) == ae.GetWidth(s) && ae.GetLength(s) == ae.GetHeight(s))) 
+            if (ae.GetAvailablePositioning(s, null) == PositioningType.Fix || (ae.GetLength(s) == ae.GetWidth(s) && ae.GetLength(s) == ae.GetHeight(s))) 
                 return ret; /* Kein Abkippen nötig */
 
             if(ae.GetLength(s) != ae.GetWidth(s)) {
-                ret.Add(new Direction[] { Direction.WIDTH, Direction.LENGTH, Direction.HEIGHT });
+                ret.Add(new Direction[] { Direction.Width, Direction.Length, Direction.Height });
             }
-            if (ae.GetAvailablePositioning(s, null) == PositioningType.FixedPositioningPriorityWidth) 
+            if (ae.GetAvailablePositioning(s, null) == PositioningType.Rotatable) 
                 return ret; /* Kein Drehen mehr möglich, nur abkippen */
-            bool drehen = ae.GetAvailablePositioning(s, null) != PositioningType.Default || ae.GetLength(s) <= ae.GetWidth(s);
-            bool drehenWH = ae.GetAvailablePositioning(s, null) != PositioningType.Default || ae.GetWidth(s) <= ae.GetLength(s);
+            bool drehen = ae.GetAvailablePositioning(s, null) != PositioningType.TiltableLight || ae.GetLength(s) <= ae.GetWidth(s);
+            bool drehenWH = ae.GetAvailablePositioning(s, null) != PositioningType.TiltableLight || ae.GetWidth(s) <= ae.GetLength(s);
             if (drehen && ae.GetLength(s) != ae.GetHeight(s)) {
                 // Tipping onto the length axis goes to the front only when that makes the item
                 // lower, that is when length is less than height.
                 int lth = ae.GetLength(s) > ae.GetHeight(s) ? ret.Count : 0;
-                ret.Insert(lth, new Direction[] { Direction.HEIGHT, Direction.WIDTH, Direction.LENGTH });
+                ret.Insert(lth, new Direction[] { Direction.Height, Direction.Width, Direction.Length });
                 if (ae.GetHeight(s) != ae.GetWidth(s)) {
-                    ret.Insert(lth + 1, new Direction[] { Direction.WIDTH, Direction.HEIGHT, Direction.LENGTH });
+                    ret.Insert(lth + 1, new Direction[] { Direction.Width, Direction.Height, Direction.Length });
                 }
             }
             if (drehenWH && ae.GetLength(s) != ae.GetWidth(s) && ae.GetHeight(s) != ae.GetWidth(s)) {
@@ -233,9 +232,9 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
                 while (wth < ret.Count && ae.GetWidth(s) > ae.GetSide(s, ret[wth][2])) {
                     wth++;
                 }
-                ret.Insert(wth, new Direction[] { Direction.LENGTH, Direction.HEIGHT, Direction.WIDTH });
+                ret.Insert(wth, new Direction[] { Direction.Length, Direction.Height, Direction.Width });
                 if (ae.GetLength(s) != ae.GetHeight(s)) {
-                    ret.Insert(wth + 1, new Direction[] { Direction.HEIGHT, Direction.LENGTH, Direction.WIDTH });
+                    ret.Insert(wth + 1, new Direction[] { Direction.Height, Direction.Length, Direction.Width });
                 }
             }
             return ret;
@@ -248,16 +247,16 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
         /// </summary>
         private List<Direction> GetDirections(Solution s, IAssignableElement ae) {
             List<Direction> ret =  new List<Direction>();
-            ret.Add(Direction.HEIGHT);
+            ret.Add(Direction.Height);
 
-            if (ae.GetAvailablePositioning(s, null) == PositioningType.PackMax || ae.GetAvailablePositioning(s, null) == PositioningType.FixedPositioningPriorityWidth || (ae.GetLength(s) == ae.GetWidth(s) && ae.GetLength(s) == ae.GetHeight(s)))
+            if (ae.GetAvailablePositioning(s, null) == PositioningType.Fix || ae.GetAvailablePositioning(s, null) == PositioningType.Rotatable || (ae.GetLength(s) == ae.GetWidth(s) && ae.GetLength(s) == ae.GetHeight(s)))
                 return ret; /* Kein Abkippen nötig */
 
-            bool drehen = ae.GetAvailablePositioning(s, null) != PositioningType.Default || ae.GetLength(s) <= ae.GetWidth(s);
-            bool drehenWH = ae.GetAvailablePositioning(s, null) != PositioningType.Default || ae.GetWidth(s) < ae.GetLength(s);
+            bool drehen = ae.GetAvailablePositioning(s, null) != PositioningType.TiltableLight || ae.GetLength(s) <= ae.GetWidth(s);
+            bool drehenWH = ae.GetAvailablePositioning(s, null) != PositioningType.TiltableLight || ae.GetWidth(s) < ae.GetLength(s);
             if (drehen && ae.GetLength(s) != ae.GetHeight(s)) {
                 int lth = ae.GetLength(s) > ae.GetHeight(s) ? 1 : 0;
-                ret.Insert(lth, Direction.LENGTH);  
+                ret.Insert(lth, Direction.Length);  
             }
             if (drehenWH && ae.GetHeight(s) != ae.GetWidth(s)) {
                 int wth = 0;
@@ -265,7 +264,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
                     wth++;
                 }
                 // The length direction is inserted here as the upright axis for this case.
-                ret.Insert(wth, Direction.LENGTH);
+                ret.Insert(wth, Direction.Length);
             }
             return ret;
         }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using synoro.Common;
 using Synoro.Core;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;
@@ -84,11 +83,11 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                 {
                     // First tries a fixed orientation. If that gives no insert area, it tries a
                     // rotation about X.
-                    newAe.SetPositioning(Direction.Z, Direction.Y, Direction.X);
+                    newAe.SetPositioning(Direction.Length, Direction.Width, Direction.Height);
                     List<Rectangle> possibleArea = p.GetInsertArea(s, newAe, out zList, false);
                     if (possibleArea.Count == 0)
                     {
-                        newAe.Rotate(Direction.X);
+                        newAe.Rotate(Direction.Height);
                         possibleArea = p.GetInsertArea(s, newAe, out zList, false);
                     }
                     if (possibleArea.Count > 0)

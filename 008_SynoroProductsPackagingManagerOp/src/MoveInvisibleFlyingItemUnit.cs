@@ -12,7 +12,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
 	public class MoveInvisibleFlyingItemUnit : SolvingUnit<Solution, InputData> {
 		private Randomizer mRandom = new Synoro.Util.Randomizer();
 
-		public MoveInvisibleFlyingItemUnit() : base(ParallelizationType.AnyIteration) { }
+		public MoveInvisibleFlyingItemUnit() : base(ParallelizationType.Parallel) { }
 
 		public override SolvingUnit<Solution, InputData> Copy() {
 			return new MoveInvisibleFlyingItemUnit();

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using synoro.Common;
 using Synoro.Core;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;

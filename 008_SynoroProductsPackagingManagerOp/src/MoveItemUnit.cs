@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Synoro.Benchmarking;
 using Synoro.Core;
 using Synoro.Products.PackagingManager.Model;
 using Synoro.Products.PackagingManager.Model.Input;
@@ -24,7 +23,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
 		{ }
 
 		protected MoveItemUnit(int loc, int area, bool visible = true, bool moveStack = false)
-			: base(ParallelizationType.Sequential)
+			: base(ParallelizationType.Exclusive)
 		{
 			mLocationing = loc;
 			mChooseArea = area;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Synoro.Common.Random;
 using Synoro.Core;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;

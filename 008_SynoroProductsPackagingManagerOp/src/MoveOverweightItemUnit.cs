@@ -1,7 +1,6 @@
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;
 using Synoro.Products.PackagingManager.Optimizer.SolvingUnits;
-using Synoro.Optimizer.Genetic.Operations.Mutation;
 using System.Collections.Generic;
 
 namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using synoro.Common;
 using Synoro.Core;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Synoro.Benchmarking;
 using Synoro.Core;
 using Synoro.Products.PackagingManager.Model;
 using Synoro.Products.PackagingManager.Model.Input;
@@ -230,9 +229,9 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
 			list.Add(originalDirection);
 
 
-			// Zweipunktlage and cubes get only the current orientation, and Einpunktlage stops
+			// Fix and cubes get only the current orientation, and Rotatable stops
 			// after the turn that swaps length and width.
-			if (ae.GetAvailablePositioning(s, null) == PositioningType.Zweipunktlage ||
+			if (ae.GetAvailablePositioning(s, null) == PositioningType.Fix ||
 			    (ae.GetLength(s) == ae.GetWidth(s) && ae.GetLength(s) == ae.GetHeight(s)))
 				return list;
 
@@ -242,13 +241,13 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
 				list.Add(d1);
 			}
 
-			if (ae.GetAvailablePositioning(s, null) == PositioningType.Einpunktlage)
+			if (ae.GetAvailablePositioning(s, null) == PositioningType.Rotatable)
 				return list;
 
-			// Under Dreipunktlage the length-to-height turns are left out when length exceeds
+			// Under TiltableLight the length-to-height turns are left out when length exceeds
 			// width, and the height-to-width turns when width exceeds length.
-			bool noLengthhWidth = ae.GetAvailablePositioning(s, null) != PositioningType.Dreipunktlage || !(ae.GetLength(s) > ae.GetWidth(s));
-			bool noHeightWidth = ae.GetAvailablePositioning(s, null) != PositioningType.Dreipunktlage || !(ae.GetWidth(s) > ae.GetLength(s));
+			bool noLengthhWidth = ae.GetAvailablePositioning(s, null) != PositioningType.TiltableLight || !(ae.GetLength(s) > ae.GetWidth(s));
+			bool noHeightWidth = ae.GetAvailablePositioning(s, null) != PositioningType.TiltableLight || !(ae.GetWidth(s) > ae.GetLength(s));
 
 			if (noLengthhWidth && ae.GetLength(s) != ae.GetHeight(s))
 			{

@@ -12,7 +12,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
 	public class RotateInvalidPositioningItemUnit : SolvingUnit<Solution, InputData> {
 		private Randomizer mRandom = new Synoro.Util.Randomizer();
 
-		public RotateInvalidPositioningItemUnit() : base(ParallelizationType.AnyIteration) { }
+		public RotateInvalidPositioningItemUnit() : base(ParallelizationType.Parallel) { }
 
 		public override SolvingUnit<Solution, InputData> Copy() {
 			return new RotateInvalidPositioningItemUnit();
@@ -56,14 +56,14 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
 					if (!(maxZ - item.GetHeight(s) + item.GetHeight(s) <= package.PackageType.Height)) continue;
 
 					if (CanRotate(s, package, item, maxX, maxY, maxZ, item.GetLength(s), item.GetWidth(s))) {
-						package.RotateItem(item, Direction.XAxis, Direction.YAxis, Direction.ZAxis, itemsAbove, s);
+						package.RotateItem(item, Direction.Length, Direction.Width, Direction.Height, itemsAbove, s);
 						s.Update(false);
 						return true;
 					}
 
 					// The swapped footprint is tried only for items that allow any positioning.
 					if (item.GetAvailablePositioning(s) == PositioningType.Any && CanRotate(s, package, item, maxX, maxY, maxZ, item.GetWidth(s), item.GetLength(s))) {
-						package.RotateItem(item, Direction.YAxis, Direction.XAxis, Direction.ZAxis, itemsAbove, s);
+						package.RotateItem(item, Direction.Width, Direction.Length, Direction.Height, itemsAbove, s);
 						s.Update(false);
 						return true;
 					}

@@ -13,7 +13,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
 	public class SetInvisibleOverlappingItemVisibleUnit : SolvingUnit<Solution, InputData> {
 		private Randomizer mRandom = new Synoro.Util.Randomizer();
 
-		public SetInvisibleOverlappingItemVisibleUnit() : base(ParallelizationType.AnyIteration) { }
+		public SetInvisibleOverlappingItemVisibleUnit() : base(ParallelizationType.Parallel) { }
 
 		public override SolvingUnit<Solution, InputData> Copy() {
 			return new SetInvisibleOverlappingItemVisibleUnit();

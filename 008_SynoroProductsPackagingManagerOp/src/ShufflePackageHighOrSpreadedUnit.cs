@@ -1,8 +1,6 @@
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;
 using Synoro.Products.PackagingManager.Optimizer.SolvingUnits;
-using Synoro.Products.PackagingManager.Optimizer.SolvingUnits.PackagingHelp;
-using Synoro.Optimizer.Genetic.Operations.Mutation;
 using System.Collections.Generic;
 
 namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
@@ -46,8 +44,8 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
             {
                 IAssignableElement item = p.Assignments[i];
                 if (p.Assignments[i] == null) continue;
-                if (item.GetAvailablePositioning(s, null) == PositioningType.Flat 
-                    || item.GetAvailablePositioning(s, null) == PositioningType.Slim)
+                if (item.GetAvailablePositioning(s, null) == PositioningType.Any 
+                    || item.GetAvailablePositioning(s, null) == PositioningType.TiltableLight)
                 {
                     // Rotate changes the item in place, so the package's own item is turned, not a
                     // copy.
@@ -74,7 +72,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                 { // rotate w->l
                     if (ae.GetWidth(s) < ae.GetHeight(s))
                     {//rotated turn l,w,h -> l,h,w
-                        ae.Rotate(Direction.DEPTH);
+                        ae.Rotate(Direction.Length);
                         return ae;
                     }
                 }
@@ -82,7 +80,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                 { //rotate l-> -w
                     if (ae.GetLength(s) < ae.GetHeight(s))
                     { // rotated turn w,l,h -> h,l,w
-                        ae.Rotate(Direction.WIDTH);
+                        ae.Rotate(Direction.Width);
                         return ae;
                     }
                 }
@@ -91,11 +89,11 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
             {
                 if (ae.GetWidth(s) >= ae.GetLength(s))
                 { // rotate w->l
-                    if (ae.GetAvailablePositioning(s, null) == PositioningType.Flat)
+                    if (ae.GetAvailablePositioning(s, null) == PositioningType.Any)
                     {
                         if (ae.GetWidth(s) > ae.GetHeight(s))
                         { // rotated turn l,w,h -> l,h,w
-                            ae.Rotate(Direction.DEPTH);
+                            ae.Rotate(Direction.Length);
                             return ae;
                         }
                     }
@@ -103,18 +101,18 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                     {
                         if (ae.GetLength(s) > ae.GetHeight(s))
                         { // rotated turn w,l,h -> h,l,w
-                            ae.Rotate(Direction.WIDTH);
+                            ae.Rotate(Direction.Width);
                             return ae;
                         }
                     }
                 }
                 else
                 { //rotate l-> -w
-                    if (ae.GetAvailablePositioning(s, null) == PositioningType.Flat)
+                    if (ae.GetAvailablePositioning(s, null) == PositioningType.Any)
                     {
                         if (ae.GetLength(s) > ae.GetHeight(s))
                         { // rotated turn w,l,h -> h,l,w
-                            ae.Rotate(Direction.WIDTH);
+                            ae.Rotate(Direction.Width);
                             return ae;
                         }
                     }
@@ -122,7 +120,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                     {
                         if (ae.GetWidth(s) > ae.GetHeight(s))
                         { //rotated turn l,w,h -> l,h,w
-                            ae.Rotate(Direction.DEPTH);
+                            ae.Rotate(Direction.Length);
                             return ae;
                         }
                     }

@@ -3,6 +3,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
     using System.Collections.Generic;
     using Synoro.Core;
     using Synoro.Products.PackagingManager.Model.Input;
+    using InputData = Synoro.Products.PackagingManager.Model.Input.InputData;
     using Synoro.Products.PackagingManager.Model.Output;
     using Synoro.Util;
 
@@ -35,7 +36,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
         protected readonly Randomizer mRandom = new Randomizer();
 
         protected ShufflePackageUnit(int loc, int area)
-            :base(ParallelizationType.SingleParallel)
+            :base(ParallelizationType.Parallel)
         {
             this.mLocationing = loc;
             this.mChooseArea = area;
@@ -50,7 +51,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                 return false;
             }
 
-            InputData input = s.Value;
+            InputData input = s.Input;
 
             List<IAssignableElement> assignments = this.GetAssignments(s, p);
 

@@ -3,6 +3,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
     using System.Collections.Generic;
     using Synoro.Core;
     using Synoro.Products.PackagingManager.Model.Input;
+    using InputData = Synoro.Products.PackagingManager.Model.Input.InputData;
     using Synoro.Products.PackagingManager.Model.Output;
 
     public class ShuffleRandomPackageUnit : ShufflePackageUnit

@@ -3,6 +3,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
     using System.Collections.Generic;
     using Synoro.Core;
     using Synoro.Products.PackagingManager.Model.Input;
+    using InputData = Synoro.Products.PackagingManager.Model.Input.InputData;
     using Synoro.Products.PackagingManager.Model.Output;
 
     /// <summary>
@@ -81,7 +82,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
         {
             List<IAssignableElement> assignments = new List<IAssignableElement>(p.Assignments.Count);
 
-            Direction[] directions = new Direction[] { Direction.z, Direction.y, Direction.x };
+            Direction[] directions = new Direction[] { Direction.Length, Direction.Width, Direction.Height };
 
             for (int i = 0; i < p.Assignments.Count; i++)
             {
@@ -98,9 +99,9 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
 
                         // Items that allow any positioning are additionally rotated about x with
                         // probability one half, giving both orientations a chance.
-                        if (assignment.GetAvailablePositioning(s, null) == PositioningType.AnyPositioning && this.mRandom.Next(0, 2) == 0)
+                        if (assignment.GetAvailablePositioning(s, null) == PositioningType.Any && this.mRandom.Next(0, 2) == 0)
                         {
-                            assignment.Rotate(Direction.x);
+                            assignment.Rotate(Direction.Height);
                         }
                     }
 

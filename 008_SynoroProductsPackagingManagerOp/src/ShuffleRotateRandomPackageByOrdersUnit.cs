@@ -1,7 +1,6 @@
 using Synoro.Core;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;
-using Synoro.Products.PackagingManager.Optimizer.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -64,7 +63,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                 }
             }
             var assignments = new List<IAssignableElement>(p.Assignments.Count);
-            var posArray = new Direction[] {Direction.Z, Direction.Y, Direction.X};
+            var posArray = new Direction[] {Direction.Length, Direction.Width, Direction.Height};
             for (int k = 0; k < p.Assignments.Count; k++)
             {
                 if (p.Assignments[k] != null)
@@ -81,27 +80,27 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                     assignments.Insert(j, a);
                     switch (a.GetAvailablePositioning(s, null))
                     {
-                        case PositioningType.ToXY:
+                        case PositioningType.Rotatable:
                             // Rotates about X half the time.
                             if (mRandom.Next(0, 2) == 0)
                             {
-                                a.Rotate(Direction.X);
+                                a.Rotate(Direction.Height);
                             }
                             break;
-                        case PositioningType.Free:
+                        case PositioningType.Any:
                             mRandom.RandomShuffle(posArray);
                             a.SetPositioning(posArray);
                             break;
-                        case PositioningType.ToZ:
+                        case PositioningType.TiltableLight:
                             mRandom.RandomShuffle(posArray);
                             // The longer of the original Z and Y sides is kept out of the last
                             // slot by swapping it into the second. For example Z=50, Y=30 and a
                             // shuffled X, Y, Z becomes X, Z, Y. With equal sides the shuffle
                             // stands.
-                            var sideDifference = a.GetOriginalSide(s, Direction.Z) - a.GetOriginalSide(s, Direction.Y);
+                            var sideDifference = a.GetOriginalSide(s, Direction.Length) - a.GetOriginalSide(s, Direction.Width);
                             if (sideDifference != 0)
                             {
-                                var longerDir = sideDifference > 0 ? Direction.Z : Direction.Y;
+                                var longerDir = sideDifference > 0 ? Direction.Length : Direction.Width;
                                 if (posArray[2] == longerDir)
                                 {
                                     posArray[2] = posArray[1];
@@ -122,7 +121,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
             // Requires a non-empty area. Picks the rectangle with the smallest Y1 when packing
             // along Y, otherwise the smallest X1. On a tie the earliest index wins.
             var r = area[0];
-            if (p.PackageType.PackingDirection == Direction.Y)
+            if (p.PackageType.PackingDirection == Direction.Width)
             {
                 for (var i = 1; i < area.Count; i++)
                 {

@@ -41,7 +41,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
 		{
 			List<IAssignableElement> shuffledList = new List<IAssignableElement>(p.Assignments.Count);
 
-			Direction[] directions = new Direction[] { Direction.Z, Direction.Y, Direction.X };
+			Direction[] directions = new Direction[] { Direction.Length, Direction.Width, Direction.Height };
 
 			// Shuffle rotations and directions
 			for (int i = 0; i < p.Assignments.Count; ++i)
@@ -57,27 +57,27 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
 				while (position < shuffledList.Count && a.GetOrder(s).DischargePriority > shuffledList[position].GetOrder(s).DischargePriority) ++position;
 				shuffledList.Insert(position, a);
 
-				if (a.GetAvailablePositioning(s, null) == PositioningType.ShouldNotRotate)
+				if (a.GetAvailablePositioning(s, null) == PositioningType.Rotatable)
 				{
 					// Boxes are already aligned, random rotate 90 degrees. Result will be two possible dimension
-					if (mRandom.Next(0, 2) == 0) a.Rotate(Direction.X);
+					if (mRandom.Next(0, 2) == 0) a.Rotate(Direction.Height);
 				}
-				else if (a.GetAvailablePositioning(s, null) == PositioningType.Free)
+				else if (a.GetAvailablePositioning(s, null) == PositioningType.Any)
 				{
 					mRandom.RandomShuffle(directions);
 					a.SetPositioning(directions);
 				}
-				else if (a.GetAvailablePositioning(s, null) == PositioningType.ShouldFoldToGround)
+				else if (a.GetAvailablePositioning(s, null) == PositioningType.TiltableLight)
 				{
 					// Prioritize positioning direction
 					mRandom.RandomShuffle(directions);
 
 					// Keep the longer of Z and Y out of the last position
-					int orthogonalDifference = a.GetOriginalSide(s, Direction.Z) - a.GetOriginalSide(s, Direction.Y);
+					int orthogonalDifference = a.GetOriginalSide(s, Direction.Length) - a.GetOriginalSide(s, Direction.Width);
 					// Equal Z and Y sides need no reordering.
 					if (orthogonalDifference != 0)
 					{
-						Direction ascending = orthogonalDifference > 0 ? Direction.Z : Direction.Y;
+						Direction ascending = orthogonalDifference > 0 ? Direction.Length : Direction.Width;
 						// Swap the longer side out of last place into the middle.
 						if (directions[2] == ascending)
 						{
@@ -100,7 +100,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
 			// the earliest. area must hold at least one rectangle.
 			int infFace = 0;
 
-			if (p.PackageType.PackingDirection == Direction.Y)
+			if (p.PackageType.PackingDirection == Direction.Width)
 			{
 				Rectangle prior = area[0];
 				for (int i = 1; i < area.Count; i++)

@@ -65,19 +65,19 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                     assignments.Add(ae);
                     // A depth-locked element may only be turned about its length, done here with a
                     // 50% chance.
-                    if (ae.GetAvailablePositioning(s, null) == PositioningType.DepthLocked)
+                    if (ae.GetAvailablePositioning(s, null) == PositioningType.Rotatable)
                     {
                         if (mRandom.Next(0, 2) == 0)
                         {
                             ae.Rotate(Direction.Length);
                         }
                     }
-                    else if (ae.GetAvailablePositioning(s, null) == PositioningType.Free)
+                    else if (ae.GetAvailablePositioning(s, null) == PositioningType.Any)
                     {
                         mRandom.RandomShuffle(positioning);
                         ae.SetPositioning(positioning);
                     }
-                    else if (ae.GetAvailablePositioning(s, null) == PositioningType.TopLocked)
+                    else if (ae.GetAvailablePositioning(s, null) == PositioningType.TiltableLight)
                     {
                         mRandom.RandomShuffle(positioning);
                         // Example: original width 40 and height 30 give diff 10, so width is the

@@ -15,7 +15,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
 		protected int mLocationing, mChooseArea;
 		protected Randomizer mRandom = new Synoro.Util.Randomizer();
 
-		protected ShuffleTwoPackagesUnit(int loc, int area, bool checkWeight = true) : base(ParallelizationType.AnyIteration) {
+		protected ShuffleTwoPackagesUnit(int loc, int area, bool checkWeight = true) : base(ParallelizationType.Parallel) {
 			mLocationing = loc;
 			mChooseArea = area;
 			mCheckWeight = checkWeight;

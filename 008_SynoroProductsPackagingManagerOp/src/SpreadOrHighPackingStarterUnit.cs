@@ -3,6 +3,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
     using System.Collections.Generic;
     using Synoro.Core;
     using Synoro.Products.PackagingManager.Model.Input;
+    using InputData = Synoro.Products.PackagingManager.Model.Input.InputData;
     using Synoro.Products.PackagingManager.Model.Output;
 
     /// <summary>
@@ -15,7 +16,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
         protected readonly bool mImmediateDischargePriority;
 
         public SpreadOrHighPackingStarterUnit(bool immediateDischargePriority)
-            :base(ParallelizationType.SingleStart)
+            :base(ParallelizationType.Parallel)
         {
             this.mImmediateDischargePriority = immediateDischargePriority;
         }

@@ -15,7 +15,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
         Randomizer mRandom = new Randomizer();
         bool mSamePackageAllowed;
 
-        protected SwitchEqualItemAssignmentsUnit(bool samePackageAllowed) : base(ParallelizationType.AsynchronousParallel)
+        protected SwitchEqualItemAssignmentsUnit(bool samePackageAllowed) : base(ParallelizationType.Multiple)
         {
             mSamePackageAllowed = samePackageAllowed;
         }

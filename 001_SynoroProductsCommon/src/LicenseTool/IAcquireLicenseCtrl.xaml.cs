@@ -63,7 +63,7 @@ namespace Synoro.Products.Common.LicenseTool
 			TMailAddress.Text = CommonResources.IAcquireLicenseCtrl_TBEMailAddress;
 			BtnAcquireLicense.Content = CommonResources.IAcquireLicenseCtrl_BtnAcquireLicense;
 			TBWaitingAreaTitle.Text = CommonResources.IAcquireLicenseCtrl_WaitingArea_Title;
-			TBWaitingArea.Text= CommonResources.IAcquireLicenseCtrl_WaitingArea_Title;
+			TBWaitingArea.Text= CommonResources.IAcquireLicenseCtrl_WaitingArea_Message;
 			LEMail.Text = CommonResources.IAcquireLicenseCtrl_LEMail;
 			TryAgainButton.Content = CommonResources.IAcquireLicenseCtrl_TryAgainButton;
 			LicenseAlreadyAvailableButton.Content = CommonResources.IAcquireLicenseCtrl_LicenseAlreadyAvailableButton;

@@ -328,6 +328,9 @@ namespace Synoro.Products.Common.Optimizer
                     // timeout branch below.
                     if (mProcess.WaitForExit(Timeout))
                     {
+                        // The timed wait can return before the asynchronous reader has delivered the
+                        // last lines; the untimed one waits for them.
+                        mProcess.WaitForExit();
                         w.Flush();
 
                         mProcessOutput = output.ToString();
@@ -376,15 +379,14 @@ namespace Synoro.Products.Common.Optimizer
                     }
                     else
                     {
-                        // Only the message is written here; the process itself is ended by
-                        // KillOptimizerProcess after the finally block.
+                        // The process is killed here, before the finally block disposes it.
                         String errLog = "Optimizer killed: timeout reached (" + Timeout + ")";
                         this.TimeoutError = Timeout;
                         w.WriteLine(errLog);
                         mProcessOutput += errLog;
                         mWorker.ReportProgress(0);
                         this.OptimizationSuccess = false;
-                        mProcessExited = true;
+                        KillOptimizerProcess();
                     }
                 }
                 finally
@@ -445,7 +447,7 @@ namespace Synoro.Products.Common.Optimizer
             if (e.Error != null)
             {
                 OptimizationSuccess = false;
-                if (mProcess != null && !mProcess.HasExited)
+                if (mProcess != null && !mProcessExited)
                 {
                     KillOptimizerProcess();
                 }

@@ -69,10 +69,10 @@ namespace Synoro.Products.Common.Optimizer
         /// </summary>
         protected virtual void Initialize()
         {
-            InputFileName = TempDir + "\\input.json";
-            OutputFileName = TempDir + "\\output.json";
-            SolvingUnitStatisticsCsvFileName = TempDir + "\\stats.csv";
-            LogFileName = TempDir + "\\log.txt";
+            InputFileName = Path.Combine(TempDir, "input.json");
+            OutputFileName = Path.Combine(TempDir, "output.json");
+            SolvingUnitStatisticsCsvFileName = Path.Combine(TempDir, "stats.csv");
+            LogFileName = Path.Combine(TempDir, "log.txt");
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace Synoro.Products.Common.Optimizer
                 File.Delete(LogFileName);
             }
             // Removes a copy of the input that is named after the output file.
-            string copiedInput = TempDir + "\\output.json-input.json";
+            string copiedInput = Path.Combine(TempDir, "output.json-input.json");
             if (File.Exists(copiedInput))
             {
                 File.Delete(copiedInput);

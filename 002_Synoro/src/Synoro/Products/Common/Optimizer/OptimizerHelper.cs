@@ -115,10 +115,10 @@ namespace Synoro.Products.Common.Optimizer
 
                 if (File.Exists(commonDataFolder))
                 {
-                    LicenseStatus status = Licensing.LoadProductionLicense(prodType, commonDataFolder);
+                    LicenseStatus status = Licensing.LoadProductionLicense(prodType, commonDataFolder, null, false);
                     // An invalid license is only reported here; the final return below still
                     // decides the result.
-                    if (status != LicenseStatus.Valid)
+                    if (status != LicenseStatus.LicenseValid)
                     {
                         Console.WriteLine("Loading a valid license failed.");
                     }
@@ -143,7 +143,7 @@ namespace Synoro.Products.Common.Optimizer
                 //	Expired			The license has expired.
                 //	Invalid			There was an error loading the license.
                 LicenseStatus expirationStatus = Licensing.GetLicenseStatus();
-                if (expirationStatus == LicenseStatus.Valid)
+                if (expirationStatus == LicenseStatus.LicenseValid)
                 {
                     Console.WriteLine("License is valid.");
                     int expYear, expMonth, expDay;
@@ -156,7 +156,7 @@ namespace Synoro.Products.Common.Optimizer
 
                     Console.WriteLine(date);
                 }
-                else if (expirationStatus == LicenseStatus.Expired)
+                else if (expirationStatus == LicenseStatus.LicenseExpired)
                 {
                     Console.WriteLine("This license has expired.");
                 }
@@ -191,7 +191,7 @@ namespace Synoro.Products.Common.Optimizer
 
             // The status query options print information, but the result still depends only on
             // validity.
-            return Licensing.GetLicenseStatus() == LicenseStatus.Valid;
+            return Licensing.GetLicenseStatus() == LicenseStatus.LicenseValid;
         }
 
         private static bool IsArgumentValidPath(string nextArg)

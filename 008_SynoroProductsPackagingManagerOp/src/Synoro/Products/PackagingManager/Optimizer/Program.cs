@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Synoro.Core;
 using Synoro.Util;
-using Synoro.Core.Configuration;
 using Synoro.Products.Common;
 using Synoro.Products.Common.Optimizer;
 using Synoro.Products.PackagingManager.Model.Input;
@@ -24,7 +23,7 @@ namespace Synoro.Products.PackagingManager.Optimizer
 
         private static void Main(string[] args)
         {
-            string licenseFile = "synoro\\PackagingManager\\PMLicense.dat";
+            string licenseFile = System.IO.Path.Combine("synoro", "PackagingManager", "PMLicense.dat");
             string productCode = "PM1";
 
             // Initialization handles the licence check; on failure the program ends without

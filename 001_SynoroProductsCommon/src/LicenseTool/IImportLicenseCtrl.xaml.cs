@@ -1,5 +1,3 @@
-#pragma warning disable 1591
-
 using System;
 using System.Windows.Documents;
 using Synoro.Products.Common.Util;
@@ -10,78 +8,11 @@ namespace Synoro.Products.Common.LicenseTool {
     /// <summary>
     /// IImportLicenseCtrl
     /// </summary>
-    [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-    public abstract partial class IImportLicenseCtrl : System.Windows.Controls.UserControl, System.Windows.Markup.IComponentConnector {
+    public abstract partial class IImportLicenseCtrl : System.Windows.Controls.UserControl {
         
-        #line 30 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
         protected IMainLicenseCtrl mParent;
         
-        #line default
-        #line hidden
-        
-        #line 45 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
         private System.Windows.Documents.Run mRnAppName1;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 36 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-        internal System.Windows.Controls.StackPanel StartPanel;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 40 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-        internal System.Windows.Controls.TextBlock TBIntro;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 47 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-        internal System.Windows.Controls.TextBox TBLicensePath;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 49 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-        internal System.Windows.Controls.Button BtnSelectLicensePath;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 53 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-        internal System.Windows.Controls.StackPanel ClosePanel;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 57 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-        internal System.Windows.Controls.Button BtImportLicense;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 58 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-        internal System.Windows.Controls.Button BtReacquireLicense;
-        
-        #line default
-        #line hidden
-        
-        
-        #line 59 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-        internal System.Windows.Controls.Button BtLicenseAlreadyImported;
-        
-        #line default
-        #line hidden
-        
-        private bool _contentLoaded;
         
         protected abstract string GetApplicationName();
 
@@ -196,87 +127,5 @@ namespace Synoro.Products.Common.LicenseTool {
             LicenseChecker.SetRegistryLicenseState(this.GetApplicationName(), (int)LicenseState.Reacquire);
             this.mParent.StatusGrid.Children.Add(this.GetAcquireLicenseCtrl());
         }
-
-        
-        
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        public void InitializeComponent() {
-            if (_contentLoaded) {
-                return;
-            }
-            _contentLoaded = true;
-            System.Uri resourceLocater = new System.Uri("/CommonRequiredControlsPM;component/licensetool/import/iimportlic" +
-                    "ensectrl.xaml", System.UriKind.Relative);
-            
-            #line 1 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-            System.Windows.Application.LoadComponent(this, resourceLocater);
-            
-            #line default
-            #line hidden
-        }
-        
-        [System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [System.CodeDom.Compiler.GeneratedCodeAttribute("PresentationBuildTasks", "4.0.0.0")]
-        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Never)]
-        void System.Windows.Markup.IComponentConnector.Connect(int connectionId, object target) {
-            switch (connectionId)
-            {
-            case 1:
-            this.StartPanel = ((System.Windows.Controls.StackPanel)(target));
-            return;
-            case 2:
-            this.TBIntro = ((System.Windows.Controls.TextBlock)(target));
-            return;
-            case 3:
-            this.TBLicensePath = ((System.Windows.Controls.TextBox)(target));
-            return;
-            case 4:
-            this.BtnSelectLicensePath = ((System.Windows.Controls.Button)(target));
-            
-            #line 50 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-            this.BtnSelectLicensePath.Click += new System.Windows.RoutedEventHandler(this.BtnSelectLicensePath_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 5:
-            this.ClosePanel = ((System.Windows.Controls.StackPanel)(target));
-            return;
-            case 6:
-            this.BtImportLicense = ((System.Windows.Controls.Button)(target));
-            
-            #line 57 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-            this.BtImportLicense.Click += new System.Windows.RoutedEventHandler(this.BtImportLicense_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 7:
-            this.BtReacquireLicense = ((System.Windows.Controls.Button)(target));
-            
-            #line 58 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-            this.BtReacquireLicense.Click += new System.Windows.RoutedEventHandler(this.BtReacquireLicense_Click);
-            
-            #line default
-            #line hidden
-            return;
-            case 8:
-            this.BtLicenseAlreadyImported = ((System.Windows.Controls.Button)(target));
-            
-            #line 59 "..\..\..\..\licensetool\import\iimportlicensectrl.xaml"
-            this.BtLicenseAlreadyImported.Click += new System.Windows.RoutedEventHandler(this.BtLicenseAlreadyImported_Click);
-            
-            #line default
-            #line hidden
-            return;
-            }
-            this._contentLoaded = true;
-        }
     }
 }
-
-#pragma warning restore 1591
