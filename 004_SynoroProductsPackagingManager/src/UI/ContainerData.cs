@@ -65,14 +65,14 @@ namespace Synoro.Products.PackagingManager.UI
             // Replaces the whole set, so any importance set earlier is lost. All seven objectives
             // start at the same weight of 1.0.
             Objectives = new ObjectivesContainer();
-            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.ObjObjVol.ToString() });
-            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.ObjObjWgh.ToString() });
-            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.ObjContSurf.ToString() });
-            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.ObjContHeightPerc.ToString() });
-            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.ObjContHeightCutOff.ToString() });
+            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.Objectives_Costs.ToString() });
+            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.Objectives_ImportanceKeepOrdersTogether.ToString() });
+            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.Objectives_ImportanceDischargePriority.ToString() });
+            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.Objectives_ImportanceItemAllocation.ToString() });
+            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.Objectives_ImportanceOrderGrouping.ToString() });
             // Kept in the set with the others but hidden from display.
-            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.ObjContHeightCutOffExamples.ToString(), Visible = false });
-            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.ObjOptiRuntime.ToString() });
+            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.Objectives_ImportanceSimToInitialSol.ToString(), Visible = false });
+            Objectives.Items.Add(new ObjectiveItem { Importance = 1.0, ObjectiveName = TemplateKeys.Objectives_ImportanceRelativeFillRate.ToString() });
         }
 
         ~ContainerData()

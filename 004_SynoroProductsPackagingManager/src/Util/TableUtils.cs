@@ -8,25 +8,19 @@ namespace Synoro.Products.PackagingManager.Util
     /// </summary>
     class TableUtils : Common.Util.TableUtils
     {
-        /// <summary>
-        /// The output sheet's name is read under the ProcessCloseAndSaveExcel key.
-        /// </summary>
         public static void DeleteDataInOutputTable(Workbook wb)
         {
             var locale = ProgramGlobals.Instance.GetCurrentLocale();
             DeleteTableItems(wb,
-                locale.GetValue(Model.TemplateKeys.ProcessCloseAndSaveExcel.ToString()),
+                locale.GetValue(Model.TemplateKeys.Sheet_Output.ToString()),
                 "Table_Output");
         }
 
-        /// <summary>
-        /// The errors sheet's name is read under the ProcessGenerateOutputDataErrors key.
-        /// </summary>
         internal static void DeleteDataInErrorsTable(Workbook wb)
         {
             var locale = ProgramGlobals.Instance.GetCurrentLocale();
             DeleteTableItems(wb,
-                locale.GetValue(Model.TemplateKeys.ProcessGenerateOutputDataErrors.ToString()),
+                locale.GetValue(Model.TemplateKeys.Sheet_OutputErrors.ToString()),
                 "Table_OutputErrors");
         }
 
@@ -34,7 +28,7 @@ namespace Synoro.Products.PackagingManager.Util
         {
             var locale = ProgramGlobals.Instance.GetCurrentLocale();
             DeleteTableItems(wb,
-                locale.GetValue(Model.TemplateKeys.TemplatePackageTypes.ToString()),
+                locale.GetValue(Model.TemplateKeys.Sheet_PackageTypes.ToString()),
                 "Table_PackageTypes");
         }
 
@@ -42,7 +36,7 @@ namespace Synoro.Products.PackagingManager.Util
         {
             var locale = ProgramGlobals.Instance.GetCurrentLocale();
             DeleteTableItems(wb, 
-                locale.GetValue(Model.TemplateKeys.TemplateItemSheetName.ToString()),
+                locale.GetValue(Model.TemplateKeys.Sheet_Items.ToString()),
                 "Table_Items");
         }
 
@@ -50,7 +44,7 @@ namespace Synoro.Products.PackagingManager.Util
         {
             var locale = ProgramGlobals.Instance.GetCurrentLocale();
             DeleteTableItems(wb,
-                locale.GetValue(Model.TemplateKeys.TemplateItemListOrders.ToString()),
+                locale.GetValue(Model.TemplateKeys.Sheet_Orders.ToString()),
                 "Table_Orders");
         }
     }

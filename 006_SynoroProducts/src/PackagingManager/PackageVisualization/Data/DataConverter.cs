@@ -71,13 +71,13 @@ namespace Synoro.Products.PackagingManager.PackageVisualization.Data
                 // Other directions leave PackingDirection unset.
                 switch (p.PackageType.PackingDirection)
                 {
-                    case Model.Input.Direction.X:
+                    case Model.Input.Direction.Length:
                         package.PackingDirection = "Length";
                         break;
-                    case Model.Input.Direction.Y:
+                    case Model.Input.Direction.Width:
                         package.PackingDirection = "Width";
                         break;
-                    case Model.Input.Direction.Z:
+                    case Model.Input.Direction.Height:
                         package.PackingDirection = "Height";
                         break;
                 }
@@ -280,15 +280,16 @@ namespace Synoro.Products.PackagingManager.PackageVisualization.Data
         }
 
         /// <summary>
-        /// Model Y and view Z are swapped. Model Z and any other value map to view Y.
+        /// Model Length is view X and model Width is view Z. Model Height and any other value map to
+        /// view Y.
         /// </summary>
         private static UI.Direction GetUIDirection(Model.Input.Direction dir)
         {
             switch (dir)
             {
-                case Model.Input.Direction.X:
+                case Model.Input.Direction.Length:
                     return UI.Direction.X;
-                case Model.Input.Direction.Y:
+                case Model.Input.Direction.Width:
                     return UI.Direction.Z;
             }
             return UI.Direction.Y;
