@@ -127,9 +127,9 @@ namespace InteropDotNet
                 case OperatingSystem.Windows:
                     return new WindowsLibraryLoaderLogic();
                 case OperatingSystem.MacOSX:
-                    return new UnixLibraryLoaderLogic(".dylib", "libdl.dylib");
+                    return new UnixLibraryLoaderLogic(".dylib", UnixLibraryLoaderLogic.MacDl.dlopen, UnixLibraryLoaderLogic.MacDl.dlclose, UnixLibraryLoaderLogic.MacDl.dlsym);
                 default:
-                    return new UnixLibraryLoaderLogic(".so", "libdl.so.2");
+                    return new UnixLibraryLoaderLogic(".so", UnixLibraryLoaderLogic.LinuxDl.dlopen, UnixLibraryLoaderLogic.LinuxDl.dlclose, UnixLibraryLoaderLogic.LinuxDl.dlsym);
             }
         }
 
@@ -183,17 +183,12 @@ namespace InteropDotNet
         private readonly Func<IntPtr, int> mDlclose;
         private readonly Func<IntPtr, string, IntPtr> mDlsym;
 
-        public UnixLibraryLoaderLogic(string suffix, string libdl)
+        public UnixLibraryLoaderLogic(string suffix, Func<string, int, IntPtr> dlopen, Func<IntPtr, int> dlclose, Func<IntPtr, string, IntPtr> dlsym)
         {
             mSuffix = suffix;
-            if (libdl == "libdl.dylib")
-            {
-                mDlopen = MacDl.dlopen; mDlclose = MacDl.dlclose; mDlsym = MacDl.dlsym;
-            }
-            else
-            {
-                mDlopen = LinuxDl.dlopen; mDlclose = LinuxDl.dlclose; mDlsym = LinuxDl.dlsym;
-            }
+            mDlopen = dlopen;
+            mDlclose = dlclose;
+            mDlsym = dlsym;
         }
 
         public IntPtr LoadLibrary(string fileName) => mDlopen(fileName, RTLD_NOW);
@@ -210,14 +205,14 @@ namespace InteropDotNet
             return Path.Combine(Path.GetDirectoryName(fileName), (name.StartsWith("lib") ? "" : "lib") + name + mSuffix);
         }
 
-        private static class LinuxDl
+        internal static class LinuxDl
         {
             [DllImport("libdl.so.2")] public static extern IntPtr dlopen(string fileName, int flags);
             [DllImport("libdl.so.2")] public static extern int dlclose(IntPtr handle);
             [DllImport("libdl.so.2")] public static extern IntPtr dlsym(IntPtr handle, string symbol);
         }
 
-        private static class MacDl
+        internal static class MacDl
         {
             [DllImport("libdl.dylib")] public static extern IntPtr dlopen(string fileName, int flags);
             [DllImport("libdl.dylib")] public static extern int dlclose(IntPtr handle);
