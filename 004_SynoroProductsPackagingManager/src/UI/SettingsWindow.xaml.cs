@@ -32,6 +32,8 @@ namespace Synoro.Products.PackagingManager.UI
             ParallelSolvingUnitsUpDown.Maximum = mNumberOfCores;
 
             Settings = settings;
+            TimeUpDown.Value = settings.Runtime;
+            AddInitialSolution.IsChecked = settings.AddInitialSol;
 
             ActivateClientServerSettings();
 
@@ -137,6 +139,8 @@ namespace Synoro.Products.PackagingManager.UI
 
         private void OK_Click(object sender, RoutedEventArgs e)
         {
+            Settings.Runtime = TimeUpDown.Value;
+            Settings.AddInitialSol = AddInitialSolution.IsChecked.Value;
             if (mIsClientServerEnabled)
             {
                 ClientServer.SetServerUrl(TBServerUrl.Text);
