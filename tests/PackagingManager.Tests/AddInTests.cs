@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Microsoft.Office.Interop.Excel;
@@ -23,11 +24,18 @@ namespace PackagingManager.Tests
         {
             var sheet = wb.Worksheets.Add();
             sheet.Name = name;
-            var table = sheet.ListObjects.Add(XlListObjectSourceType.xlSrcRange, sheet.Range["A1", ExcelTools.ColumnAdress(columns) + (rows.Length + 1)]);
-            table.Name = "Table_" + name;
-            for (int r = 0; r < rows.Length; r++)
-                for (int c = 0; c < rows[r].Length; c++)
-                    table.DataBodyRange[r + 1, c + 1].Value2 = rows[r][c];
+            sheet.ListObjects.Add(XlListObjectSourceType.xlSrcRange, sheet.Range["A1", ExcelTools.ColumnAdress(columns) + 1]).Name = "Table_" + name;
+            AddRows(wb, name, rows);
+        }
+
+        static void AddRows(Workbook wb, string name, params object[][] rows)
+        {
+            foreach (var row in rows)
+            {
+                var cells = wb.Worksheets[name].ListObjects["Table_" + name].ListRows.Add().Range;
+                for (int c = 0; c < row.Length; c++)
+                    ((Range)cells.Cells[1, c + 1]).Value2 = row[c];
+            }
         }
 
         // The template in the default locale: two package types (L unlimited), items A and B, order
@@ -107,11 +115,16 @@ namespace PackagingManager.Tests
             return wb;
         }
 
+        // The socks of order O3 go into a bag, which must go into a carton.
         [Fact]
         public void OutputIsWrittenIntoTheTablesAndReadBackAsInitialSolution()
         {
-            var wb = WithOutput(out var output);
-            Assert.Equal(4, wb.Worksheets["Output"].ListObjects["Table_Output"].ListRows.Count);
+            var wb = Template();
+            AddRows(wb, "PackageTypes", new object[] { "BAG", "bag", "Bag", 5, 400, 100, 50, 1, 10, null, "Top", "No", "No", "Yes", "Rotatable", "Carton" });
+            AddRows(wb, "Items", new object[] { "SOCKS", "socks", 1, 100, 100, 50, 1, "Bag", "Yes", "Any" });
+            AddRows(wb, "Orders", new object[] { "O3", 3, "No", "SOCKS", 4 });
+            WithOutput(out var output, wb);
+            Assert.Equal(9, wb.Worksheets["Output"].ListObjects["Table_Output"].ListRows.Count);
             Assert.Equal(("OverallCosts", output.OutputValues[4]), ((string)Body(wb, "OutputValues")[5, 1].Value2, (double)Body(wb, "OutputValues")[5, 2].Value2));
 
             var input = Read(wb);
@@ -122,7 +135,15 @@ namespace PackagingManager.Tests
             read.AddInitialSol = true;
             var s = new Solution(read);
             Assert.False(s.IsIllegal());
+            Assert.Empty(s.GetOutput().Violations);
             Assert.Equal(output.Packages.Select(p => p.PackageType.ID).OrderBy(id => id), s.GetPackageArray().Select(p => p.PackageType.ID).OrderBy(id => id));
+            var bag = s.GetPackageArray().Single(p => p.PackageType.ID == "BAG");
+            Assert.Equal("Carton", s.GetPackage(s.GetAssignedPackage(bag.Index).EnclosingPackageIndex).PackageType.PackageClass.Name);
+            var items = new List<AssignedItem>();
+            foreach (var p in s.GetPackageArray().Where(p => s.GetAssignedPackage(p.Index) == null))
+                foreach (var e in p.Assignments)
+                    e.AddAllAssignedItemsRecursively(s, items);
+            Assert.Equal(new[] { "A", "A", "A", "B", "SOCKS", "SOCKS", "SOCKS", "SOCKS" }, items.Select(i => read.Items[i.ItemIndex].ID).OrderBy(id => id));
         }
 
         [Fact]

@@ -30,7 +30,7 @@ namespace Synoro.Products.PackagingManager.Model.Input
         /// Assignments[i] holds what is placed into Packages[i]; the outer list grows on demand, so
         /// it can have more entries than Packages.
         /// </summary>
-        public List<List<AssignedItem>> Assignments { get; set; }
+        public List<List<IAssignableElement>> Assignments { get; set; }
 
         /// <summary>
         /// Leaves Packages, Assignments and mInput null; needed for deserialization, not for
@@ -44,7 +44,7 @@ namespace Synoro.Products.PackagingManager.Model.Input
         public InitialSolution(InputData input)
         {
             Packages = new List<PackageType>();
-            Assignments = new List<List<AssignedItem>>();
+            Assignments = new List<List<IAssignableElement>>();
             mInput = input;
         }
 
@@ -81,7 +81,7 @@ namespace Synoro.Products.PackagingManager.Model.Input
             // e.g. index 3 on an empty list adds four lists.
             while (index >= Assignments.Count)
             {
-                Assignments.Add(new List<AssignedItem>());
+                Assignments.Add(new List<IAssignableElement>());
             }
 
             // calculate positioning first
@@ -117,7 +117,7 @@ namespace Synoro.Products.PackagingManager.Model.Input
             // Pads the outer list exactly as AddItem does.
             while (index >= Assignments.Count)
             {
-                Assignments.Add(new List<AssignedItem>());
+                Assignments.Add(new List<IAssignableElement>());
             }
 
             // parent package must have a higher hierarchical class
@@ -130,9 +130,9 @@ namespace Synoro.Products.PackagingManager.Model.Input
                 return false;
 
             var loc = new Location(x, y, z);
-            // Sub-packages are not tied to an order, so the first order's index is used; this
-            // throws when there are no orders.
-            Assignments[index].Add(new AssignedItem(packageIndex, mInput.Orders[0].Index, loc, default(Guid), false, -1,
+            // The package's Guid exists only once the solution creates it, so Index holds the
+            // inner package's position in Packages until then.
+            Assignments[index].Add(new AssignedPackage(default(Guid), loc, default(Guid), false, packageIndex,
                 positioning[0], positioning[1], positioning[2]));
             return true;
         }

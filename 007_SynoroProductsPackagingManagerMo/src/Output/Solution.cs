@@ -213,14 +213,18 @@ namespace Synoro.Products.PackagingManager.Model.Output
             // Lower class levels are added first so the inner packages exist before the packages
             // that contain them get their assignments.
             permutation = permutation.OrderBy(x => initialSol.Packages[x].PackageClass.Level).ToList();
+            var created = new Guid[initialSol.Packages.Count];
             foreach (var i in permutation)
             {
                 //copy it because it will add orders in the copy
                 var p = new Package(initialSol.Packages[i]);
+                created[i] = p.Index;
                 
                 for (int k = 0; k < initialSol.Assignments[i].Count; k++)
                 {
                     var assignment = initialSol.Assignments[i][k].Copy();
+                    if (assignment is AssignedPackage inner)
+                        inner.PackageIndex = created[inner.Index];
                     assignment.EnclosingPackageIndex = p.Index;
                     // Assignments are copied and re-pointed at the copied package, so the input's
                     // initial solution is not changed.
