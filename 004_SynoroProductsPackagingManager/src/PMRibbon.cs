@@ -62,16 +62,9 @@ namespace Synoro.Products.PackagingManager
 
         public void OnLoadMasterData(IRibbonControl control)
         {
-            SelectMasterData();
-        }
-
-        /// <summary>
-        /// Returns the window with the entries the user chose to load, or null when cancelled.
-        /// </summary>
-        internal static LoadServerDataWindow SelectMasterData()
-        {
             var window = new LoadServerDataWindow();
-            return window.ShowDialog() == true ? window : null;
+            if (window.ShowDialog() == true)
+                ActiveData.LoadMasterData(window);
         }
 
         public void OnVisualize(IRibbonControl control, bool pressed)

@@ -176,6 +176,31 @@ namespace PackagingManager.Tests
             Assert.Null(input.InitialSolution);
         }
 
+        static string FileUrl(string path) => new System.Uri(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, path)).AbsoluteUri;
+
+        [Fact]
+        public void LoadMasterDataWritesTheChosenEntriesIntoTheTables()
+        {
+            var wb = Template();
+            Assert.True(TableData.LoadMasterData(wb, FileUrl("example-input.json"), false, false, false, false,
+                new[] { "PT-L" }, new[] { "ITEM-A", "ITEM-B" }, new[] { "O-1001" }));
+
+            var input = Read(wb);
+            Assert.Equal(new[] { "O-1001:ITEM-A2ITEM-B1" }, input.Orders.Select(o => o.ID + ":" + string.Concat(o.Items.Select(c => c.Item.ID + c.Units))));
+            var pt = input.PackageTypes.Single();
+            Assert.Equal(("PT-L", 400, 800, 2, 40, 5, Direction.Length, PositioningType.Rotatable), (pt.ID, pt.CostsPerUnit, pt.Length, pt.Weight, pt.MaxWeight, pt.NrUnits, pt.PackingDirection, pt.AvailablePositioning));
+            Assert.Equal(new[] { "ITEM-A:Any:True", "ITEM-B:Rotatable:False" }, input.Items.Select(i => i.ID + ":" + i.AvailablePositioning + ":" + i.AllowsStackingAbove));
+            Assert.Equal((1, 2, "Carton"), (input.Orders[0].DischargePriority, input.Orders[0].Items.Count, input.Items[1].RequiredPacking.Name));
+        }
+
+        [Fact]
+        public void LoadMasterDataFromAnUnreadableUrlLeavesTheTables()
+        {
+            var wb = Template();
+            Assert.False(TableData.LoadMasterData(wb, FileUrl("missing.json"), true, true, true, true, new string[0], new string[0], new string[0]));
+            Assert.Equal(new[] { "O1", "O2" }, Read(wb).Orders.Select(o => o.ID));
+        }
+
         class Wrapper : OptimizerWrapper
         {
             public Wrapper(DataFiles files, PlannerSettings settings, bool licenseOnly) : base(files, settings) { mCheckLicenseOnly = licenseOnly; }

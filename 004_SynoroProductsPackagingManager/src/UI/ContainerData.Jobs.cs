@@ -24,6 +24,21 @@ namespace Synoro.Products.PackagingManager.UI
         public CustomTaskPane VisualizationPanel { get; private set; }
 
         /// <summary>
+        /// Asks before the chosen master data from the server replaces the entries in the tables,
+        /// then tells whether it could be loaded.
+        /// </summary>
+        public void LoadMasterData(LoadServerDataWindow choice)
+        {
+            if (MessageBox.Show(Resources.MsgBox_LoadMasterData_Text, ApplicationName, MessageBoxButton.YesNo, MessageBoxImage.Question) != MessageBoxResult.Yes)
+                return;
+            if (TableData.LoadMasterData(Workbook, ClientServer.GetServerUrl(), choice.AllEntries, choice.AllPackageTypes, choice.AllItems, choice.AllOrders,
+                choice.PackageTypes, choice.Items, choice.Orders))
+                MessageBox.Show(Resources.MsgBox_LoadMasterDataSuccessfully_Text, ApplicationName, MessageBoxButton.OK, MessageBoxImage.Information);
+            else
+                MessageBox.Show(Resources.MsgBox_LoadMasterDataProblem_Text, ApplicationName, MessageBoxButton.OK, MessageBoxImage.Warning);
+        }
+
+        /// <summary>
         /// Reads the workbook's tables into an input and starts the optimizer on it; the run window
         /// is shown until it has finished.
         /// </summary>

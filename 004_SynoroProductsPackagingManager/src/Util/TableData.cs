@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using Microsoft.Office.Interop.Excel;
 using Synoro.Products.Common.Util;
 using Synoro.Products.PackagingManager.Model;
@@ -151,6 +152,58 @@ namespace Synoro.Products.PackagingManager.Util
         }
 
         /// <summary>
+        /// Replaces the entries of the PackageTypes, Items and Orders tables with the chosen ones
+        /// of the master data, a document in the input JSON that the URL names. With allEntries,
+        /// every entry of each ticked kind; else, of each kind whose list is not empty, the listed
+        /// IDs, an order with all its lines. Returns false, with the tables as they were, when the
+        /// document cannot be read or parsed.
+        /// </summary>
+        public static bool LoadMasterData(Workbook wb, string url, bool allEntries, bool allPackageTypes, bool allItems, bool allOrders,
+            ICollection<string> packageTypes, ICollection<string> items, ICollection<string> orders)
+        {
+            InputData data;
+            try
+            {
+                using (var client = new WebClient())
+                    data = InputData.DeserializeData(client.DownloadString(url));
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+
+            if (allEntries ? allPackageTypes : packageTypes.Count > 0)
+            {
+                TableUtils.DeleteDataInPackageTypesTable(wb);
+                var table = GetTable(wb, TemplateKeys.Sheet_PackageTypes, "Table_PackageTypes");
+                foreach (var p in data.PackageTypes.Where(p => allEntries || packageTypes.Contains(p.ID)))
+                    AddRow(table, p.ID, p.Description, p.PackageClass.Name, p.CostsPerUnit, p.Length, p.Width, p.Height, p.Weight, p.MaxWeight,
+                        p.NrUnits == int.MaxValue ? null : (object)p.NrUnits, DirectionText(p.PackingDirection), YesNoText(p.PackSpreaded),
+                        YesNoText(p.PackCentered), YesNoText(p.AllowsStackingAbove), Text("Table_PackageTypes_Positioning_" + p.AvailablePositioning),
+                        p.RequiredPacking?.Name);
+            }
+            if (allEntries ? allItems : items.Count > 0)
+            {
+                TableUtils.DeleteDataInItemsTable(wb);
+                var table = GetTable(wb, TemplateKeys.Sheet_Items, "Table_Items");
+                foreach (var i in data.Items.Where(i => allEntries || items.Contains(i.ID)))
+                    AddRow(table, i.ID, i.Description, i.HandlingCosts, i.Length, i.Width, i.Height, i.Weight, i.RequiredPacking?.Name,
+                        YesNoText(i.AllowsStackingAbove), Text("Table_Items_Positioning_" + i.AvailablePositioning));
+            }
+            if (allEntries ? allOrders : orders.Count > 0)
+            {
+                TableUtils.DeleteDataInOrdersTable(wb);
+                var table = GetTable(wb, TemplateKeys.Sheet_Orders, "Table_Orders");
+                // The order's id, priority and multi-order packing stand in its first line only.
+                foreach (var o in data.Orders.Where(o => allEntries || orders.Contains(o.ID)))
+                    for (int k = 0; k < o.Items.Count; k++)
+                        AddRow(table, k == 0 ? o.ID : null, k == 0 ? (object)o.DischargePriority : null, k == 0 ? YesNoText(o.MultiOrderPackagingAllowed) : null,
+                            o.Items[k].Item.ID, o.Items[k].Units);
+            }
+            return true;
+        }
+
+        /// <summary>
         /// Appends the packages of the output to the Output table, its violations to the
         /// OutputErrors table, and puts its values into the OutputValues table.
         /// </summary>
@@ -251,6 +304,18 @@ namespace Synoro.Products.PackagingManager.Util
         {
             var text = Str(body, row, col);
             return text == Text(TemplateKeys.x_x_x_Yes) ? true : text == Text(TemplateKeys.x_x_x_No) ? false : (bool?)null;
+        }
+
+        private static string YesNoText(bool? value)
+        {
+            return value == null ? null : Text(value.Value ? TemplateKeys.x_x_x_Yes : TemplateKeys.x_x_x_No);
+        }
+
+        private static string DirectionText(Direction direction)
+        {
+            return Text(direction == Direction.Height ? TemplateKeys.Table_PackageTypes_PackingDirection_Top
+                : direction == Direction.Width ? TemplateKeys.Table_PackageTypes_PackingDirection_BroadSide
+                : TemplateKeys.Table_PackageTypes_PackingDirection_LongSide);
         }
 
         /// <summary>
