@@ -17,6 +17,7 @@ namespace PackagingManager.Tests
     /// The add-in (004) on the Excel stand-in: the Run job's reading of the tables, its writing of
     /// an output and reading that back as an initial solution, and the optimizer's command line.
     /// </summary>
+    [Collection("LicenceFile")]
     public class AddInTests
     {
         // A sheet with the table "Table_<name>" at A1: the header row, then these rows.
@@ -199,6 +200,21 @@ namespace PackagingManager.Tests
             var wb = Template();
             Assert.False(TableData.LoadMasterData(wb, FileUrl("missing.json"), true, true, true, true, new string[0], new string[0], new string[0]));
             Assert.Equal(new[] { "O1", "O2" }, Read(wb).Orders.Select(o => o.ID));
+        }
+
+        [Fact]
+        public void RunStartsTheOptimizerFromTheAddInsOptimizerFolder()
+        {
+            using (var files = new DataFiles())
+            {
+                var wrapper = new OptimizerWrapper(files, new PlannerSettings());
+                var done = new System.Threading.ManualResetEventSlim();
+                wrapper.OnFinished += (s, e) => done.Set();
+                wrapper.StartOptimizer();
+                Assert.True(done.Wait(60000));
+                Assert.True(wrapper.LicenseError, wrapper.ProcessOutput);
+                Assert.Contains("License not found.", wrapper.ProcessOutput);
+            }
         }
 
         class Wrapper : OptimizerWrapper

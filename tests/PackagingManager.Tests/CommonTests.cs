@@ -15,6 +15,7 @@ namespace PackagingManager.Tests
     /// The common library (002): the optimizer-process wrapper with its data files, and the Excel
     /// helpers on the in-memory Excel stand-in.
     /// </summary>
+    [Collection("LicenceFile")]
     public class CommonTests
     {
         private class Settings : AbstractPlannerSettings

@@ -11,7 +11,8 @@ using InputData = Synoro.Products.PackagingManager.Model.Input.InputData;
 
 namespace PackagingManager.Tests
 {
-    // One class: the start tests share the licence file place, so they must not run in parallel.
+    // One collection with the add-in and common tests: all that start the optimizer share the licence file place, so they must not run in parallel.
+    [Collection("LicenceFile")]
     public class OptimizerTests
     {
         // The build folder, not the shadow copy that Assembly.Location names.
