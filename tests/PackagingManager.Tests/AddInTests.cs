@@ -208,10 +208,7 @@ namespace PackagingManager.Tests
             using (var files = new DataFiles())
             {
                 var wrapper = new OptimizerWrapper(files, new PlannerSettings());
-                var done = new System.Threading.ManualResetEventSlim();
-                wrapper.OnFinished += (s, e) => done.Set();
-                wrapper.StartOptimizer();
-                Assert.True(done.Wait(60000));
+                CommonTests.Run(wrapper);
                 Assert.True(wrapper.LicenseError, wrapper.ProcessOutput);
                 Assert.Contains("License not found.", wrapper.ProcessOutput);
             }

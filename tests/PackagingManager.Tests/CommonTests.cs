@@ -39,7 +39,7 @@ namespace PackagingManager.Tests
                 Args ?? "\"" + DataFiles.InputFileName + "\" --output \"" + DataFiles.OutputFileName + "\"";
         }
 
-        private static RunWorkerCompletedEventArgs Run(Wrapper wrapper)
+        internal static RunWorkerCompletedEventArgs Run(AbstractOptimizerWrapper wrapper)
         {
             RunWorkerCompletedEventArgs result = null;
             var done = new ManualResetEventSlim();
