@@ -127,10 +127,9 @@ namespace Synoro.Products.Common.Util
 
 			foreach (Match item in Regex.Matches(token, AttributesFilterPattern))
 			{
-				// The value is taken to be wrapped in quotes, so the key length plus "=\"" is
-				// skipped and the closing quote is dropped.
+				// The value is everything after the key and "=", without any surrounding quotes.
 				string key = item.Groups[0].Value.Substring(0, item.Groups[0].Value.IndexOf("="));
-				string val = item.Groups[0].Value.Substring(key.Length + 2, item.Groups[0].Value.Length - key.Length - 3);
+				string val = item.Groups[0].Value.Substring(key.Length + 1).Trim('"', '\'');
 
 				Type type = inl.GetType();
 				// An attribute name is first looked up as a property of the inline's runtime type
@@ -210,11 +209,11 @@ namespace Synoro.Products.Common.Util
 			token = null;
 			endIndex = -1;
 
-			// Only the first '<' and the first '>' in the string are used. Text containing a lone
+			// Only the first '<' and the first '>' after it are used. Text containing a lone
 			// '<' or '>' can therefore be misread as a tag.
 			startIndex = value.IndexOf("<");
-			int endMarkerIndex = value.IndexOf(">");
 			if (startIndex < 0) return false;
+			int endMarkerIndex = value.IndexOf(">", startIndex);
 			if (endMarkerIndex < 0) return false;
 
 			token = value.Substring(startIndex, endMarkerIndex - startIndex + 1);
