@@ -27,8 +27,8 @@ namespace Synoro.Products.Common.Util
                 for (int i = 0; i < childrenCount; i++)
                 {
                     var child = VisualTreeHelper.GetChild(parent, i);
-                    // A child that is not a T is searched recursively, while a matching T is never
-                    // descended into. A named T nested inside another T is therefore not found.
+                    // A child that is not a T, or a T whose name does not match, is searched
+                    // recursively.
                     if (child as T == null)
                     {
                         foundChild = FindChild<T>(child, childName);
@@ -40,7 +40,12 @@ namespace Synoro.Products.Common.Util
                         var frameworkElement = child as FrameworkElement;
 
                         if (frameworkElement == null || frameworkElement.Name != childName)
+                        {
+                            foundChild = FindChild<T>(child, childName);
+
+                            if (foundChild != null) break;
                             continue;
+                        }
 
                         foundChild = (T)child;
                         break;
@@ -69,7 +74,12 @@ namespace Synoro.Products.Common.Util
 						var frameworkElement = item as FrameworkContentElement;
 
 						if (frameworkElement == null || frameworkElement.Name != childName)
+						{
+							foundChild = FindChild<T>(item, childName);
+
+							if (foundChild != null) break;
 							continue;
+						}
 
 						foundChild = item as T;
 						break;
