@@ -96,7 +96,16 @@ namespace Synoro.Products.Common.Optimizer
             // The finalizer also deletes the files if the owner never called Dispose.
             if (!isDisposed)
             {
-                Dispose();
+                try
+                {
+                    Dispose();
+                }
+                catch (IOException)
+                {
+                }
+                catch (UnauthorizedAccessException)
+                {
+                }
             }
         }
 
