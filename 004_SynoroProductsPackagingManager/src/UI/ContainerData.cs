@@ -122,9 +122,12 @@ namespace Synoro.Products.PackagingManager.UI
             {
                 // ignore exception and keep workaround in this case
             }
-            // Enforces a minimum of 1000 wide by 800 high. Resizing raises SizeChanged again, but
-            // then neither check fires, so the handler stops after one extra round.
-            if (pane.Height < 800) pane.Height = 800;
+            // Enforces a minimum of 1000 wide by 800 high, the height only when not docked at a side.
+            // Resizing raises SizeChanged again, but then neither check fires, so the handler stops
+            // after one extra round.
+            if (pane.DockPosition != Microsoft.Office.Core.MsoCTPDockPosition.msoCTPDockPositionLeft
+                && pane.DockPosition != Microsoft.Office.Core.MsoCTPDockPosition.msoCTPDockPositionRight
+                && pane.Height < 800) pane.Height = 800;
             if (pane.Width < 1000) pane.Width = 1000;
         }
 
