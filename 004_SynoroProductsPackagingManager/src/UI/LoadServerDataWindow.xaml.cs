@@ -226,9 +226,10 @@ namespace Synoro.Products.PackagingManager.UI
                             numR = tmp;
                         }
 
+                        int width = Math.Min(leftTrimmed.Length, rightTrimmed.Length) - sequence.Length;
                         for (int i = numL; i <= numR; i++)
                         {
-                            result.Add($"{sequence}{i}");
+                            result.Add($"{sequence}{i.ToString().PadLeft(width, '0')}");
                         }
                     }
                     else
