@@ -174,9 +174,9 @@ namespace Synoro.Products.PackagingManager.UI
                 privkeyfile = System.IO.Path.Combine(dir, settings.DataExportPrivateKeyFile);
                 GenericCrypt.GenerateRSAKeyPair(2048, pubkeyfile, privkeyfile, "synoro Packaging Manager");
             }
-            catch
+            catch (Exception ex)
             {
-
+                MessageBox.Show(ex.Message, "synoro Packaging Manager", MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
     }
