@@ -183,8 +183,6 @@ namespace Synoro.Core
                 bool result;
                 try
                 {
-                    // With IgnoreExceptions off, exceptions from Work propagate out of the
-                    // callback unhandled, because e is left zero.
                     result = Work(solution);
                 }
                 catch (Exception)
@@ -198,7 +196,18 @@ namespace Synoro.Core
                 return result;
             }
 
-            return Work(solution);
+            // With IgnoreExceptions off, exceptions from Work are wrapped into e and passed to
+            // native code instead.
+            try
+            {
+                return Work(solution);
+            }
+            catch (Exception ex)
+            {
+                ManagedException me = new ManagedException { InnerException = ex };
+                e = me.Handle;
+                return false;
+            }
         }
 
         public bool IgnoreExceptions
