@@ -119,7 +119,10 @@ namespace Synoro.Util
 		public void Dispose() {
 			// Only asks the native side to destroy its object. The GCHandle is freed through the
 			// destroy callback, so this class does not free it itself.
+			if (mNativeCmdLineOpt == IntPtr.Zero)
+				return;
 			mCommandLineOptimizerMethods.CommandLineOptimizer_Destroy(mNativeCmdLineOpt);
+			mNativeCmdLineOpt = IntPtr.Zero;
 		}
 
 		/// <summary>
