@@ -474,9 +474,9 @@ namespace Synoro.Products.PackagingManager.PackageVisualization.UI
             if (dx != 0 && dy != 0)
             {
                 angle = Math.Asin(Math.Abs(dy) / Math.Sqrt(Math.Pow(dx, 2) + Math.Pow(dy, 2)));
-                if (dx < 0 && dy > 0) angle += Math.PI / 2;
+                if (dx < 0 && dy > 0) angle = Math.PI - angle;
                 else if (dx < 0 && dy < 0) angle += Math.PI;
-                else if (dx > 0 && dy < 0) angle += 3 * Math.PI / 2;
+                else if (dx > 0 && dy < 0) angle = 2 * Math.PI - angle;
             }
             else if (dx == 0 && dy != 0)
                 angle = Math.Sign(dy) > 0 ? Math.PI / 2 : 3 * Math.PI / 2;
@@ -1246,14 +1246,14 @@ namespace Synoro.Products.PackagingManager.PackageVisualization.UI
                     double xRelative = packedItem.Position.X - item.Position.X;
                     // This is the 1-D overlap of two intervals along X. For example, an item at x
                     // 0 with length 10 and a support at x 6 with length 8 give xRelative 6 and
-                    // overlap 10 − 6 = 4. It does not cap by the shorter length, so a support
-                    // fully inside the item counts its own span only on one side.
-                    double overlapX = xRelative > 0 ? item.Length - xRelative : packedItem.Length + xRelative;
+                    // overlap 10 − 6 = 4. It is capped by the shorter length, so a support
+                    // fully inside the item counts only its own span.
+                    double overlapX = Math.Min(xRelative > 0 ? item.Length - xRelative : packedItem.Length + xRelative, Math.Min(item.Length, packedItem.Length));
                     if (overlapX > 0)
                     {
                         //measure the overlap distance in z-direction
                         double zRelative = packedItem.Position.Z - item.Position.Z;
-                        double overlapZ = zRelative > 0 ? item.Width - zRelative : packedItem.Width + zRelative;
+                        double overlapZ = Math.Min(zRelative > 0 ? item.Width - zRelative : packedItem.Width + zRelative, Math.Min(item.Width, packedItem.Width));
                         if (overlapZ > 0)
                         {
                             //measure the overlap area
