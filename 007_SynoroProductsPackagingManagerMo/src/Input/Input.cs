@@ -646,9 +646,8 @@ namespace Synoro.Products.PackagingManager.Model.Input
 
             Volume = ((long)Length) * ((long)Width) * ((long)Height);
             // This is the squared space diagonal, L² + W² + H², with no square root applied. For
-            // 3, 4 and 12 it gives 169. Only the first term is cast to double; the other two are
-            // added as int.
-            QDiagonal = (double)length * length + width * width + height * height;
+            // 3, 4 and 12 it gives 169. Each term is cast to double before multiplying.
+            QDiagonal = (double)length * length + (double)width * width + (double)height * height;
         }       
         
         /// <summary>
