@@ -101,10 +101,10 @@ namespace Synoro.Products.PackagingManager.Model.Output
         public override IAssignableElement Copy() { return new AssignedPackage(this, EnclosingPackageIndex); }
 
         /// <summary>
-        /// Casts without checking the type, so comparing against an AssignedItem throws an
-        /// InvalidCastException.
+        /// Only another package placement can be equal; comparing against an AssignedItem
+        /// returns false.
         /// </summary>
-        public bool Equals(IAssignableElement other) { return base.Equals(other) && PackageIndex == ((AssignedPackage)other).PackageIndex; }
+        public bool Equals(IAssignableElement other) { return base.Equals(other) && other is AssignedPackage ap && PackageIndex == ap.PackageIndex; }
 
         /// <summary>
         /// A package placement counts as empty exactly when the package it refers to is empty.
