@@ -92,7 +92,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
         /// </summary>
         public FreeSpaceLayer()
         {
-
+            SetDirty();
         }
 
         /// <summary>
@@ -415,6 +415,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
                 {
                     AddItemToArea(l[i], Empty, false);
                 }
+                SetDirty();
             }
         }
 
