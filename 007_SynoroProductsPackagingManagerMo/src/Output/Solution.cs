@@ -83,6 +83,10 @@ namespace Synoro.Products.PackagingManager.Model.Output
                 {
                     createRandomSolution = false;
                 }
+                else
+                {
+                    Clear();
+                }
             }
 
             if (createRandomSolution)
@@ -368,10 +372,9 @@ namespace Synoro.Products.PackagingManager.Model.Output
                         if (sortedpackings.Count == 0)
                         {
                             sortedpackings = unassignablePackages;
-                            // The OrderBy result is discarded, so the fallback list keeps its
-                            // existing order; the last entry is still what the volume filter
-                            // compares against.
-                            sortedpackings.OrderBy(x => x.Volume).ThenBy(x => x.CostsPerUnit);
+                            // Sorted in place so the alias is kept; the last entry is the largest
+                            // type, which the volume filter compares against.
+                            sortedpackings.Sort((x, y) => x.Volume != y.Volume ? x.Volume.CompareTo(y.Volume) : x.CostsPerUnit.CompareTo(y.CostsPerUnit));
                         }
 
                         if (itemUnits == 0 || sortedpackings.Count == 0)
@@ -610,10 +613,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
         public List<ViolationInformation> Update(bool updateErrorsList = false, bool independentSolution = false)
         {
             List<ViolationInformation> errors = updateErrorsList ? new List<ViolationInformation>() : null;
-            if (independentSolution) //slower call
-            {
-                mHashValue = 0;
-            }
+            mHashValue = 0;
             mRelativeFillRate = 0;
             mRelativeFillRateBalanced = 0;
             mPackingCosts = 0;
@@ -715,8 +715,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
                 k++;
                 // The hash depends on the package position k, so the same packages in another
                 // dictionary order give another hash. Example: k = 2, 3 assignments, no invisible
-                // ones, 2 orders gives 6 * 1048576 + 4. The value adds onto the earlier hash
-                // unless independentSolution reset it.
+                // ones, 2 orders gives 6 * 1048576 + 4. The hash is rebuilt on every call.
                 mHashValue += (uint)((p.NrAssignments * k + p.NrInvisibleAssignments * k * 8) * 1048576 + p.Orders.Count * k);
 
                 if (p.NrInvisibleAssignments > 0)
@@ -856,8 +855,8 @@ namespace Synoro.Products.PackagingManager.Model.Output
 
         /// <summary>
         /// Per package type, fill rates are sorted descending and weighted n, n-1, ..., 1, so the
-        /// best filled packages count most. Example: rates 0.9 and 0.5 give (2 * 0.9 + 1 * 0.5) / 2
-        /// = 1.15.
+        /// best filled packages count most. Example: rates 0.9 and 0.5 give (2 * 0.9 + 1 * 0.5) / 3
+        /// = 0.77.
         /// </summary>
         private void ComputeFillRates(Dictionary<int, List<double>> fillRatesByPackageType)
         {
@@ -877,8 +876,8 @@ namespace Synoro.Products.PackagingManager.Model.Output
                         sum += (pair.Value.Count - offset) * rate;
                         offset++;
                     }
-                    // Integer division: (n + 1) / 2 gives 1 for n = 1 and n = 2.
-                    weights += (pair.Value.Count + 1) / 2;
+                    // Sum of weights n(n + 1) / 2 divided by n gives (n + 1) / 2.
+                    weights += (pair.Value.Count + 1) / 2d;
                     mRelativeFillRate += sum / pair.Value.Count;
                 }
             }
