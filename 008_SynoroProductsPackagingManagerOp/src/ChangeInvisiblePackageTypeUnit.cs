@@ -115,7 +115,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
                 if (reversed[i] !=
                     oldPackage.InvisibleAssignments[mAssignmentIndex]) {
                     IAssignableElement ass =
-                        oldPackage.InvisibleAssignments[i];
+                        reversed[i];
                     package.AddAssignment(ass, s, true);
                 }
             }
