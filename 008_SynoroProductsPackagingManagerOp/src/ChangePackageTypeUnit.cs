@@ -271,14 +271,32 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
                 return true;
             }
             int fitIndex = 0;
+            // Fitting elements keep their locations, so only the not fitting ones are inserted.
+            for (int i = 0; i < assignments.Count; ++i) {
+                if (!notFittingItems[i]) {
+                    locations[i] = assignments[i].Location;
+                }
+            }
 
             List<Rectangle> obstacles = new List<Rectangle>();
             List<Rectangle> addOccupied = new List<Rectangle>();
             List<int> zList = new List<int>();
 
             FreeSpaceLayer layer = package.FreeSpaces[0];
-            // zList starts empty here, so this loop body is never entered and false is returned
-            // for mixed cases.
+            // The bottom layer is filled first; this fills zList with the heights the following
+            // layers start from.
+            List<Rectangle> bottomOccupied = layer.OccupiedOrEmpty;
+            SetFittingItems(s, package, assignments, locations, orderList,
+                notFittingItems, ref fitIndex, ref obstacles, ref addOccupied,
+                zList, layer.Z, layer, ref bottomOccupied);
+            int bottomZ = System.Int32.MaxValue;
+            fit -= package.CanInsertAnyItemsInLayer(
+                s, layer, assignments, ref obstacles, ref addOccupied,
+                ref zList, ref locations, null, fit,
+                ref orderList, ref bottomZ);
+            if (orderList.Count == assignments.Count) {
+                return true;
+            }
             while (zList.Count != 0) {
                 int layerZ = zList[0];
                 FreeSpaceLayer next = layer.GetNextLayer(
@@ -301,11 +319,11 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
                     zList, layerZ, next, ref occupied);
 
                 int z1 = System.Int32.MaxValue;
-                fit += package.CanInsertAnyItemsInLayer(
+                fit -= package.CanInsertAnyItemsInLayer(
                     s, next, assignments, ref obstacles, ref addOccupied,
-                    ref zList, ref locations, null, assignments.Count - fit,
+                    ref zList, ref locations, null, fit,
                     ref orderList, ref z1);
-                if (fit == assignments.Count) {
+                if (orderList.Count == assignments.Count) {
                     // We managed to set all fitting items
                     return true;
                 }
@@ -324,10 +342,13 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
         FreeSpaceLayer layer, ref List<Rectangle> obstacles) {
             while (fit < locations.Count && (notFittingItems[fit] ||
             assignments[fit].Location.Z == layerZ)) {
-                fit++;
                 IAssignableElement ass = assignments[fit];
-                locations[fit] = ass.Location;
-                orderList.Add(fit);
+                // Not fitting elements are passed over; they are inserted anew.
+                if (notFittingItems[fit++]) {
+                    continue;
+                }
+                locations[fit - 1] = ass.Location;
+                orderList.Add(fit - 1);
                 // Items that do not allow stacking reserve the space up to the top of the package.
                 int z = ass.AllowsStackingAbove(s).Value ?
                     layerZ + ass.GetHeight(s) : package.PackageType.Height;
