@@ -284,11 +284,11 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
 					{
 						// Undoes the locations this package just claimed so the items stay open
 						// for other types.
-						indexList.RemoveRange(count, nrItemsInserted);
 						for (int i = count; i < count + nrItemsInserted; i++)
 						{
-							locations[i] = null;
+							locations[indexList[i]] = null;
 						}
+						indexList.RemoveRange(count, nrItemsInserted);
 						nrItemsInserted = 0;
 					}
 				}
