@@ -97,8 +97,8 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                         }
                     }
 
-                    // Only the Y term is scaled by volume and max, as the expression is written.
-                    double distToCenter = Math.Pow((xCentered - ae.Location.X), 2.0) + Math.Pow((yCentered - ae.Location.Y), 2.0) * itemVolume / max;
+                    // The squared distance is scaled by volume and normalized by max.
+                    double distToCenter = (Math.Pow((xCentered - ae.Location.X), 2.0) + Math.Pow((yCentered - ae.Location.Y), 2.0)) * itemVolume / max;
                     if (distToCenter <= 0)
                         continue;
 
