@@ -74,13 +74,13 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                             // if ai causes an "items above" assignment error or stack level error 
                             // return the source of the error
                             int e = i;
-                            // The walk assumes graph[i] is non-null at the start. An item that has
-                            // an error but nothing recorded above it gives graph[i] == null here.
-                            do
+                            // An item that has an error but nothing recorded above it gives
+                            // graph[i] == null here, and is returned itself.
+                            while (graph[e] != null)
                             {
                                 int j = mRandom.Next(0, graph[e].Count);
                                 e = graph[e][j];
-                            } while (graph[e] != null) ;
+                            }
                             package = p;
                             return verticalSortedAssignments[e];
                         }
