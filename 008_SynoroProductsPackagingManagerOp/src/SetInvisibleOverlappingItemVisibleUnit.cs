@@ -54,7 +54,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
 			while (countRemaining + nrTry > 0) {
 				bool successfulRun =
 					InsertFittingItems(p, readd, ref countRemaining, visibleItems, ref highestTop, true, s)
-					&& InsertFittingItems(p, dontTry, ref nrTry, itemsToRemove, ref highestTop, false, s);
+					| InsertFittingItems(p, dontTry, ref nrTry, itemsToRemove, ref highestTop, false, s);
 
 				if (!successfulRun)
 					break;
