@@ -58,7 +58,10 @@ namespace Synoro.Core
 		/// </summary>
 		public void Dispose()
 		{
+			if (mNativeOptimizer == IntPtr.Zero)
+				return;
 			mOptimizerMethods.Optimizer_Destroy(mNativeOptimizer);
+			mNativeOptimizer = IntPtr.Zero;
 		}
 
 		internal IntPtr GetNativeOptimizer()
