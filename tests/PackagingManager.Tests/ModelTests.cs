@@ -97,16 +97,18 @@ namespace PackagingManager.Tests
         }
 
         [Fact]
-        public void RepeatedUpdatesCountAPositioningErrorOnce()
+        public void RepeatedUpdatesCountAPositioningErrorOnceAndKeepTheHash()
         {
             var s = new Solution(WriteAndRead(BuildInput()));
             // The lamp may only turn about the vertical; tipping it is a positioning error.
             s.AssignedElements.OfType<AssignedItem>().First(a => a.ItemIndex == 1).SetPositioning(Direction.Height, Direction.Width, Direction.Length);
             s.Update();
             var invalidity = s.Invalidity;
+            var hash = s.ComputeHashValue();
             s.Update();
             Assert.True(invalidity >= 1);
             Assert.Equal(invalidity, s.Invalidity);
+            Assert.Equal(hash, s.ComputeHashValue());
         }
 
         [Fact]

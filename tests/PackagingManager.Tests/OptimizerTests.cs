@@ -6,6 +6,7 @@ using Synoro.Util;
 using Synoro.Products.PackagingManager.Model.Input;
 using Synoro.Products.PackagingManager.Model.Output;
 using Synoro.Products.PackagingManager.Optimizer;
+using Synoro.Products.PackagingManager.Optimizer.SolvingUnits;
 using Xunit;
 using InputData = Synoro.Products.PackagingManager.Model.Input.InputData;
 
@@ -171,6 +172,38 @@ namespace PackagingManager.Tests
             WriteInput(Path.Combine(dir, "in.json"), false);
             Assert.Null(Optimize(string.Format(args, dir)));
             Assert.Equal(new[] { "in.json" }, Directory.GetFiles(dir).Select(Path.GetFileName));
+        }
+
+        [Fact]
+        public void TypeChangeKeepsThePlacesOfWhatFitsAndMovesTheRest()
+        {
+            // One large package of four A; the small type takes three where they stand, not the one at x 500.
+            var d = new InputData();
+            d.AddPackageType("S", "small", "Box", 100, 600, 400, 400, 1, 60, 10, Direction.Length, false, false, true, true, PositioningType.Any, null, "PT", 1);
+            d.AddPackageType("L", "large", "Box", 180, 800, 600, 600, 2, 60, 10, Direction.Length, false, false, true, true, PositioningType.Any, null, "PT", 2);
+            d.AddItem("A", "a", 10, 300, 200, 150, 3, "Box", true, true, PositioningType.Rotatable, "IT", 1);
+            d.AddItemToOrder(d.AddOrder("O1", 1, true, "OR", 1), "A", 4, "OR", 1);
+            d.SetArrays();
+            d.ComputeReferenceValues();
+            var init = d.InitialSolution = new InitialSolution(d);
+            init.AddPackage("L");
+            var kept = new[] { (0, 0, 0), (0, 200, 0), (0, 0, 150) };
+            foreach (var (x, y, z) in kept.Concat(new[] { (500, 0, 0) }))
+                init.AddItem(0, d.Items[0], "O1", x, y, z, 300, 200, 150);
+            var file = Path.Combine(NewDir(), "in.json");
+            d.SerializeData(file);
+            var input = InputData.Deserialize(file);
+            input.AddInitialSol = true;
+            var s = new Solution(input);
+
+            Assert.True(new ChangeMaxIdleCapacityPackageTypeUnit(true).Work(s));
+            var p = s.GetPackageArray().Single();
+            Assert.Equal("S", p.PackageType.ID);
+            var places = p.Assignments.Where(a => a != null).Select(a => (a.Location.X, a.Location.Y, a.Location.Z)).ToList();
+            Assert.Equal(4, places.Count);
+            Assert.Subset(places.ToHashSet(), kept.ToHashSet());
+            Assert.False(s.IsIllegal());
+            Assert.Equal(0, s.Invalidity);
         }
     }
 }
