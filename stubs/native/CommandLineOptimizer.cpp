@@ -1,5 +1,5 @@
 // Stand-in for the command-line front end of the native optimization engine OptimizationCore.Interop,
-// which cannot be had. Written from Util/CommandLineOptimizer.cs of 005_Synoro: options that the
+// which cannot be had. Written from Util/CommandLineOptimizer.cs of ManagedOptimizationCore: options that the
 // program registers plus the engine's own (--input, --time, --iterations, --seed, --statistics,
 // --help), handed over through the registered callbacks, then a run and the default printouts.
 #include "OptimizationCore.Interop.h"

@@ -1,5 +1,5 @@
 // Stand-in for the native optimization engine OptimizationCore.Interop, which cannot be had.
-// Written from the managed wrapper in 005_Synoro (the *MethodsImplementation bindings and the
+// Written from the managed wrapper in ManagedOptimizationCore (the *MethodsImplementation bindings and the
 // callbacks of CallbackDelegates.cs): licensing (which always refuses), the native objects behind
 // InputData, ChangeObject, Solution, SolvingUnit and Optimizer, and a single-threaded local search.
 // The command-line front end is in CommandLineOptimizer.cpp.

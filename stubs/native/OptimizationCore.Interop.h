@@ -1,5 +1,5 @@
 // Stand-in for the native optimization engine OptimizationCore.Interop, which cannot be had.
-// Written from what the managed wrapper (005_Synoro) binds and calls back: the objects the
+// Written from what the managed wrapper (ManagedOptimizationCore) binds and calls back: the objects the
 // wrapper creates, the callbacks it registers, and a single-threaded local search that drives them.
 #pragma once
 #include <atomic>
