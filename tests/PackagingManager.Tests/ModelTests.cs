@@ -121,6 +121,49 @@ namespace PackagingManager.Tests
             Assert.Equal(3 * 5 + 3, s.Overweight);
         }
 
+        // Package P holds A (400 x 400 x 100) at its origin, which opens a layer at Z 100 over A.
+        // B (300 x 300 x 150) and the package type Q (200 x 400 x 300) may not be stacked.
+        static (Solution, Package) PackageWithALayerOnA()
+        {
+            var input = new InputData();
+            input.AddPackageType("P", "p", "Carton", 100, 600, 400, 400, 1, 100, 5, Direction.Length, false, false, true, true, PositioningType.Any, null, "PT", 1);
+            input.AddPackageType("Q", "q", "Carton", 100, 200, 400, 300, 1, 100, 5, Direction.Length, false, false, false, true, PositioningType.Any, null, "PT", 2);
+            input.AddItem("A", "a", 1, 400, 400, 100, 1, "Carton", true, true, PositioningType.Any, "It", 1);
+            input.AddItem("B", "b", 1, 300, 300, 150, 1, "Carton", false, true, PositioningType.Any, "It", 2);
+            var o1 = input.AddOrder("O1", 1, true, "Or", 1);
+            input.AddItemToOrder(o1, "A", 1, "Or", 1);
+            input.AddItemToOrder(o1, "B", 1, "Or", 2);
+            var s = new Solution(WriteAndRead(input));
+            var p = new Package(s.Input.PackageTypes[0]);
+            s.AddPackage(p);
+            p.AddAssignment(new AssignedItem(0, 0, new Location(0, 0, 0)), s, false);
+            return (s, p);
+        }
+
+        [Fact]
+        public void ARaisedLayerThatRefusesAnElementIsSkippedForTheGround()
+        {
+            var (s, p) = PackageWithALayerOnA();
+            // B fits beside A only tipped onto its length side, and Q fits there as it stands.
+            var b = new AssignedItem(1, 0, new Location(0, 0, 0));
+            Assert.True(p.CanInsertItem(b, out var loc, s, true, true, true));
+            Assert.Equal((400, 0, 0, 150), (loc.X, loc.Y, loc.Z, b.GetLength(s)));
+            Assert.True(p.CanInsertPackage(new Package(s.Input.PackageTypes[1]), out loc, s));
+            Assert.Equal((400, 0, 0), (loc.X, loc.Y, loc.Z));
+        }
+
+        [Fact]
+        public void ACopyMadeAfterClearOrdersStillStacksOnItsLayers()
+        {
+            var (s, p) = PackageWithALayerOnA();
+            s.Input.Configuration.AllowDifferentDischargePriorityStacking = false;
+            p.ClearOrders();
+            var copy = new Package(p);
+            // A second A fits only on the layer over the first, which holds its discharge priority.
+            Assert.True(copy.CanInsertItem(new AssignedItem(0, 0, new Location(0, 0, 0)), out var loc, s));
+            Assert.Equal((0, 0, 100), (loc.X, loc.Y, loc.Z));
+        }
+
         [Theory]
         [InlineData(300, 0, true)]
         [InlineData(0, 200, true)]

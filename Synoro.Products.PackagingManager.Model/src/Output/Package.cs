@@ -49,7 +49,9 @@ namespace Synoro.Products.PackagingManager.Model.Output
             }
             HandlingCosts = p.HandlingCosts;
             Voidage = p.Voidage;
-            Orders = new SortedSet<Synoro.Products.PackagingManager.Model.Input.Order>(p.Orders, KeyComparer.Create<Synoro.Products.PackagingManager.Model.Input.Order, int>(o => o.Index));
+            MinDischargePriority = p.MinDischargePriority;
+            MaxDischargePriority = p.MaxDischargePriority;
+            Orders = p.Orders == null ? null : new SortedSet<Synoro.Products.PackagingManager.Model.Input.Order>(p.Orders, KeyComparer.Create<Synoro.Products.PackagingManager.Model.Input.Order, int>(o => o.Index));
             FreeSpaces = new List<FreeSpaceLayer>(p.FreeSpaces.Count);
             for (int i = 0; i < p.FreeSpaces.Count; i++)
             {
@@ -228,8 +230,8 @@ namespace Synoro.Products.PackagingManager.Model.Output
 					w++;
 				}
 			}
-			// Integer division: any result below 1 gives 0. Throws when both counts are zero.
-			return w / (NrAssignments + NrInvisibleAssignments);
+			// NaN when both counts are zero.
+			return (double) w / (NrAssignments + NrInvisibleAssignments);
 		}
 
         /// <summary>
@@ -340,7 +342,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
                         {
                             int z = fromTop ? i : (FreeSpaces.Count - 1 - i);
                             List<Rectangle> stackableSpaces = null;
-                            if (!PrepareStackingObstacles(assignedItem, FreeSpaces[z], s, ref stackableSpaces)) return false;
+                            if (!PrepareStackingObstacles(assignedItem, FreeSpaces[z], s, ref stackableSpaces)) continue;
                             if (FreeSpaces[z].CanInsertItem(h, b, l, assignedItem.AllowsStacking(s).Value, out loc, stackableSpaces))
                             {
                                 assignedItem.Rotate(Direction.Width);
@@ -353,7 +355,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
                             {
                                 int z = fromTop ? i : (FreeSpaces.Count - 1 - i);
                                 List<Rectangle> stackableSpaces = null;
-                                if (!PrepareStackingObstacles(assignedItem, FreeSpaces[z], s, ref stackableSpaces)) return false;
+                                if (!PrepareStackingObstacles(assignedItem, FreeSpaces[z], s, ref stackableSpaces)) continue;
                                 if (FreeSpaces[z].CanInsertItem(b, h, l, assignedItem.AllowsStacking(s).Value, out loc, stackableSpaces))
                                 {
                                     assignedItem.Rotate(Direction.Width);
@@ -373,7 +375,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
                         {
                             int z = fromTop ? i : (FreeSpaces.Count - 1 - i);
                             List<Rectangle> stackableSpaces = null;
-                            if (!PrepareStackingObstacles(assignedItem, FreeSpaces[z], s, ref stackableSpaces)) return false;
+                            if (!PrepareStackingObstacles(assignedItem, FreeSpaces[z], s, ref stackableSpaces)) continue;
                             if (FreeSpaces[z].CanInsertItem(l, h, b, assignedItem.AllowsStacking(s).Value, out loc, stackableSpaces))
                             {
                                 assignedItem.Rotate(Direction.Length);
@@ -386,7 +388,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
                             {
                                 int z = fromTop ? i : (FreeSpaces.Count - 1 - i);
                                 List<Rectangle> stackableSpaces = null;
-                                if (!PrepareStackingObstacles(assignedItem, FreeSpaces[z], s, ref stackableSpaces)) return false;
+                                if (!PrepareStackingObstacles(assignedItem, FreeSpaces[z], s, ref stackableSpaces)) continue;
                                 if (FreeSpaces[z].CanInsertItem(h, l, b, assignedItem.AllowsStacking(s).Value, out loc, stackableSpaces))
                                 {
                                     assignedItem.Rotate(Direction.Length);
@@ -425,7 +427,7 @@ namespace Synoro.Products.PackagingManager.Model.Output
 				{
 					int z = fromTop ? i : (FreeSpaces.Count - 1 - i);
 					List<Rectangle> stackableSpaces = null;
-					if (!PrepareStackingObstacles(package, FreeSpaces[z], s, ref stackableSpaces)) return false;
+					if (!PrepareStackingObstacles(package, FreeSpaces[z], s, ref stackableSpaces)) continue;
 					if (FreeSpaces[z].CanInsertItem(package.GetSide(Direction.Length), package.GetSide(Direction.Width), package.GetSide(Direction.Height), package.PackageType.AllowsStacking.Value, out loc, stackableSpaces)) return true;
 				}
 			}
@@ -1663,8 +1665,8 @@ namespace Synoro.Products.PackagingManager.Model.Output
 			ae2.Location = temp;
 			if (this == p2)
 				return;
-			Assignments[ae1.Index] = ae2;
-			p2.Assignments[ae2.Index] = ae1;
+			(ae1.Invisible ? InvisibleAssignments : Assignments)[ae1.Index] = ae2;
+			(ae2.Invisible ? p2.InvisibleAssignments : p2.Assignments)[ae2.Index] = ae1;
 			int i1 = ae1.Index;
 			bool ae1invis = ae1.Invisible;
 			ae1.SetIndex(ae2.Index, ae2.Invisible);
