@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Linq;
@@ -107,6 +108,31 @@ namespace PackagingManager.Tests
         }
 
         [Fact]
+        public void Wrapper_ReadsTheErrorStream_SoALoudOptimizerEnds()
+        {
+            // 200 KB on the error stream fill its pipe unless the wrapper reads it.
+            using (var files = new DataFiles())
+            {
+                var wrapper = new Wrapper(files, new Settings { Exe = "/usr/bin/env", Runtime = 0 })
+                {
+                    StartupTime = 10000, Args = "RUN=\"" + files.TempDir + "\" sh -c \"head -c 200000 /dev/zero >&2\""
+                };
+                try
+                {
+                    Run(wrapper);
+
+                    Assert.Equal(0, wrapper.TimeoutError);
+                    Assert.True(wrapper.OptimizationSuccess);
+                }
+                finally
+                {
+                    foreach (var id in Processes(files.TempDir))
+                        System.Diagnostics.Process.GetProcessById(id).Kill();
+                }
+            }
+        }
+
+        [Fact]
         public void Wrapper_ReportsAnOptimizerThatCannotStart()
         {
             using (var files = new DataFiles())
@@ -177,6 +203,38 @@ namespace PackagingManager.Tests
         {
             Assert.Equal(valid, ExcelTools.IsTableValid(Workbook(3, 5), "Data", table, columns, out var text));
             Assert.Contains(message, text);
+        }
+
+        [Fact]
+        public void UpdateColumns_AndUpdateCell_TranslateTextsAndLeaveOtherValues()
+        {
+            var sheet = Workbook(1, 3).Workbooks[1].Worksheets[1];
+            sheet.Range["A2"].Value2 = "Ja";
+            sheet.Range["A3"].Value2 = 3.5;
+            sheet.Range["A4"].Value2 = true;
+            var translate = new Dictionary<string, string> { { "Ja", "Yes" } };
+
+            ExcelTools.UpdateColumns(sheet.Range["A2", "A4"], translate, 1);
+            ExcelTools.UpdateCell(sheet.Range["A2", "A4"], translate, 2, 1);
+
+            Assert.Equal(new object[] { "Yes", 3.5, true }, new object[] { sheet.Range["A2"].Value2, sheet.Range["A3"].Value2, sheet.Range["A4"].Value2 });
+        }
+
+        [Fact]
+        public void CheckIntersection_UnderAnEmptyTableAwayFromColumnA_KeepsItsRowAndSelectsItsColumn()
+        {
+            var app = new Microsoft.Office.Interop.Excel.Application();
+            var sheet = app.Workbooks.Add().Worksheets[1];
+            var table = new Microsoft.Office.Tools.Excel.ApplicationFactory().GetVstoObject(sheet.ListObjects.Add(XlListObjectSourceType.xlSrcRange, sheet.Range["C1", "E1"]));
+            sheet.Range["E2"].Value2 = "kept";
+            sheet.Range["G2"].Value2 = "cleared";
+
+            ExcelTools.CheckIntersection(app, sheet, table, null, sheet.Range["E2"], new List<Range>(), null);
+            ExcelTools.CheckIntersection(app, sheet, table, null, sheet.Range["G2"], new List<Range>(), null);
+
+            Assert.Equal(("kept", (string)null), ((string)sheet.Range["E2"].Value2, (string)sheet.Range["G2"].Value2));
+            Range selected = app.Selection;
+            Assert.Equal((2, 3), (selected.Row, selected.Column));
         }
 
         [Theory]

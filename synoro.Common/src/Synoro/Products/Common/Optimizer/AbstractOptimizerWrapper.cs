@@ -323,6 +323,8 @@ namespace Synoro.Products.Common.Optimizer
                     mProcess.Start();
                     // Start the asynchronous read of the optimizer output stream.
                     mProcess.BeginOutputReadLine();
+                    // The error stream is read too, so a full pipe cannot block the optimizer.
+                    mProcess.BeginErrorReadLine();
 
                     // WaitForExit(Timeout) returns false when the limit passes, which leads to the
                     // timeout branch below.

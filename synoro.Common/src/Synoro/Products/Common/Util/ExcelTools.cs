@@ -120,9 +120,9 @@ namespace Synoro.Products.Common.Util
             {
                 var cell = range.Cells[r, col] as Range;
                 string cVal = null;
-                // Only cells whose Value2 is exactly a dictionary key are replaced. Value2 is
-                // dynamic, so a numeric cell makes the string-keyed lookup fail at run time.
-                if (cell.Value2 != null && translateDictionary.TryGetValue(cell.Value2, out cVal))
+                // Only cells whose Value2 is exactly a dictionary key are replaced. Numbers, dates
+                // and booleans are no text and stay as they are.
+                if (cell.Value2 is string key && translateDictionary.TryGetValue(key, out cVal))
                     cell.Value2 = cVal;
             }
         }
@@ -133,7 +133,7 @@ namespace Synoro.Products.Common.Util
                 return;
             var cell = range.Cells[row, col] as Range;
             string cVal = null;
-            if (cell.Value2 != null && translateDictionary.TryGetValue(cell.Value2, out cVal))
+            if (cell.Value2 is string key && translateDictionary.TryGetValue(key, out cVal))
                 cell.Value2 = cVal;
         }
 
@@ -338,9 +338,9 @@ namespace Synoro.Products.Common.Util
                         allowedDataRange = table.DataBodyRange;
                     else
                         allowedDataRange =
-                            sheet.Range[sheet.Cells[table.HeaderRowRange.Row + 1, 1],
+                            sheet.Range[sheet.Cells[table.HeaderRowRange.Row + 1, table.HeaderRowRange.Column],
                                 sheet.Cells[table.HeaderRowRange.Row + 1,
-                                        table.HeaderRowRange.Columns.Count]] as Range;
+                                        table.HeaderRowRange.Column + table.HeaderRowRange.Columns.Count - 1]] as Range;
                 }
                 var titleRange = table.HeaderRowRange;
                 var inAllowZone = false;
@@ -384,7 +384,7 @@ namespace Synoro.Products.Common.Util
                         // sheet row. In that case the header's first cell is selected instead.
                         try
                         {
-                            var range = sheet.Cells[table.HeaderRowRange.Row + 1, selectedColumn] as Range;
+                            var range = sheet.Cells[table.HeaderRowRange.Row + 1, table.HeaderRowRange.Column + selectedColumn - 1] as Range;
                             range?.Select();
                         }
                         catch
