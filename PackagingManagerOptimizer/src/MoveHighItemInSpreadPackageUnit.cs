@@ -263,8 +263,7 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits {
                 while (wth < ret.Count && ae.GetWidth(s) > ae.GetSide(s, ret[wth])) {
                     wth++;
                 }
-                // The length direction is inserted here as the upright axis for this case.
-                ret.Insert(wth, Direction.Length);
+                ret.Insert(wth, Direction.Width);
             }
             return ret;
         }

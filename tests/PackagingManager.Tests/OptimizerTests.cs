@@ -175,6 +175,30 @@ namespace PackagingManager.Tests
         }
 
         [Fact]
+        public void AnItemStandingInASpreadPackageIsLaidDown()
+        {
+            // A box stands 300 high on its 100 x 200 base; laid on its width side it fills the package's floor.
+            var d = new InputData();
+            d.AddPackageType("P", "spread", "Box", 100, 300, 200, 400, 1, 60, 10, Direction.Length, true, false, true, true, PositioningType.Any, null, "PT", 1);
+            d.AddItem("A", "a", 10, 100, 200, 300, 3, "Box", true, true, PositioningType.Any, "IT", 1);
+            d.AddItemToOrder(d.AddOrder("O1", 1, true, "OR", 1), "A", 1, "OR", 1);
+            d.SetArrays();
+            d.ComputeReferenceValues();
+            var init = d.InitialSolution = new InitialSolution(d);
+            init.AddPackage("P");
+            init.AddItem(0, d.Items[0], "O1", 0, 0, 0, 100, 200, 300);
+            var file = Path.Combine(NewDir(), "in.json");
+            d.SerializeData(file);
+            var input = InputData.Deserialize(file);
+            input.AddInitialSol = true;
+            var s = new Solution(input);
+
+            Assert.True(new MoveHighItemInSpreadPackageUnit(0, 0).Work(s));
+            var a = s.GetPackageArray().Single().Assignments.Single(x => x != null);
+            Assert.Equal((300, 200, 100), (a.GetLength(s), a.GetWidth(s), a.GetHeight(s)));
+        }
+
+        [Fact]
         public void TypeChangeKeepsThePlacesOfWhatFitsAndMovesTheRest()
         {
             // One large package of four A; the small type takes three where they stand, not the one at x 500.
