@@ -353,7 +353,7 @@ namespace Synoro.Core
 		{
 			try
 			{
-				BinaryFormatter bf = new BinaryFormatter();
+				BinaryFormatter bf = new BinaryFormatter { Binder = new ProblemTypesBinder() };
 				return bf.Deserialize(stream) as InputDataType;
 			}
 			catch (Exception)
@@ -386,12 +386,42 @@ namespace Synoro.Core
 		{
 			try
 			{
-				BinaryFormatter bf = new BinaryFormatter(null, new StreamingContext(StreamingContextStates.All, mInput));
+				BinaryFormatter bf = new BinaryFormatter(null, new StreamingContext(StreamingContextStates.All, mInput)) { Binder = new ProblemTypesBinder() };
 				return bf.Deserialize(stream) as SolutionType;
 			}
 			catch(Exception)
 			{
 				return null;
+			}
+		}
+
+		/// <summary>
+		/// Lets the formatter create only types of the input data's and the solution's assemblies
+		/// and of this library, with primitive values, strings and generic collections of them, so
+		/// bytes from a remote optimizer cannot create any other object.
+		/// </summary>
+		private sealed class ProblemTypesBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				Type type = Type.GetType(typeName + ", " + assemblyName, true);
+				if (!IsAllowed(type))
+					throw new SerializationException("Type not allowed: " + type.FullName);
+				return type;
+			}
+
+			private static bool IsAllowed(Type type)
+			{
+				if (type.IsArray)
+					return IsAllowed(type.GetElementType());
+				if (type.IsGenericType && !Array.TrueForAll(type.GetGenericArguments(), IsAllowed))
+					return false;
+				Assembly assembly = type.Assembly;
+				return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(decimal)
+					|| type == typeof(DateTime) || type == typeof(Guid)
+					|| (type.IsGenericType && type.Namespace == "System.Collections.Generic")
+					|| assembly == typeof(InputDataType).Assembly || assembly == typeof(SolutionType).Assembly
+					|| assembly == typeof(InputData).Assembly;
 			}
 		}
 
