@@ -94,11 +94,11 @@ namespace Synoro.Products.PackagingManager.Optimizer.SolvingUnits
                     // orientation.
                     if (assignment.PositioningError == true)
                     {
-                        // Resets orientation to the fixed z, y, x order before any rotation.
+                        // Resets orientation to the item's own length, width and height before any rotation.
                         assignment.SetPositioning(directions);
 
-                        // Items that allow any positioning are additionally rotated about x with
-                        // probability one half, giving both orientations a chance.
+                        // Items that allow any positioning are additionally rotated about the height
+                        // axis with probability one half, giving both orientations a chance.
                         if (assignment.GetAvailablePositioning(s, null) == PositioningType.Any && this.mRandom.Next(0, 2) == 0)
                         {
                             assignment.Rotate(Direction.Height);
