@@ -61,6 +61,30 @@ namespace PackagingManager.Tests
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { return ""; }
         }
 
+        // Runs the command through env as the optimizer, with the data folder as a marker in its environment,
+        // checks the wrapper, and then ends whatever the run left.
+        private static void RunMarked(int startupTime, string command, Action<Wrapper, string> check)
+        {
+            using (var files = new DataFiles())
+            {
+                var wrapper = new Wrapper(files, new Settings { Exe = "/usr/bin/env", Runtime = 0 })
+                {
+                    StartupTime = startupTime, Args = "RUN=\"" + files.TempDir + "\" " + command
+                };
+                try
+                {
+                    Run(wrapper);
+
+                    check(wrapper, files.TempDir);
+                }
+                finally
+                {
+                    foreach (var id in Processes(files.TempDir))
+                        System.Diagnostics.Process.GetProcessById(id).Kill();
+                }
+            }
+        }
+
         [Fact]
         public void Wrapper_RunsTheOptimizer_AndReportsItsLicenceRefusal()
         {
@@ -85,51 +109,23 @@ namespace PackagingManager.Tests
         {
             // The optimizer refuses the licence at once here, so a program that runs until it is
             // ended stands in for a long run.
-            using (var files = new DataFiles())
+            RunMarked(500, "sleep 30", (wrapper, marker) =>
             {
-                var wrapper = new Wrapper(files, new Settings { Exe = "/usr/bin/env", Runtime = 0 })
-                {
-                    StartupTime = 500, Args = "RUN=\"" + files.TempDir + "\" sleep 30"
-                };
-                try
-                {
-                    Run(wrapper);
-
-                    Assert.Equal(500, wrapper.TimeoutError);
-                    Assert.False(wrapper.OptimizationSuccess);
-                    Assert.True(SpinWait.SpinUntil(() => Processes(files.TempDir).Length == 0, 2000));
-                }
-                finally
-                {
-                    foreach (var id in Processes(files.TempDir))
-                        System.Diagnostics.Process.GetProcessById(id).Kill();
-                }
-            }
+                Assert.Equal(500, wrapper.TimeoutError);
+                Assert.False(wrapper.OptimizationSuccess);
+                Assert.True(SpinWait.SpinUntil(() => Processes(marker).Length == 0, 2000));
+            });
         }
 
         [Fact]
         public void Wrapper_ReadsTheErrorStream_SoALoudOptimizerEnds()
         {
             // 200 KB on the error stream fill its pipe unless the wrapper reads it.
-            using (var files = new DataFiles())
+            RunMarked(10000, "sh -c \"head -c 200000 /dev/zero >&2\"", (wrapper, marker) =>
             {
-                var wrapper = new Wrapper(files, new Settings { Exe = "/usr/bin/env", Runtime = 0 })
-                {
-                    StartupTime = 10000, Args = "RUN=\"" + files.TempDir + "\" sh -c \"head -c 200000 /dev/zero >&2\""
-                };
-                try
-                {
-                    Run(wrapper);
-
-                    Assert.Equal(0, wrapper.TimeoutError);
-                    Assert.True(wrapper.OptimizationSuccess);
-                }
-                finally
-                {
-                    foreach (var id in Processes(files.TempDir))
-                        System.Diagnostics.Process.GetProcessById(id).Kill();
-                }
-            }
+                Assert.Equal(0, wrapper.TimeoutError);
+                Assert.True(wrapper.OptimizationSuccess);
+            });
         }
 
         [Fact]

@@ -174,6 +174,22 @@ namespace PackagingManager.Tests
             Assert.Equal(new[] { "in.json" }, Directory.GetFiles(dir).Select(Path.GetFileName));
         }
 
+        // The solution a run starts from when the input, written and read back, holds an initial solution of
+        // one package of the given type, filled by place.
+        static Solution StartFromOnePackage(InputData d, string packageType, Action<InitialSolution> place)
+        {
+            d.SetArrays();
+            d.ComputeReferenceValues();
+            var init = d.InitialSolution = new InitialSolution(d);
+            init.AddPackage(packageType);
+            place(init);
+            var file = Path.Combine(NewDir(), "in.json");
+            d.SerializeData(file);
+            var input = InputData.Deserialize(file);
+            input.AddInitialSol = true;
+            return new Solution(input);
+        }
+
         [Fact]
         public void AnItemStandingInASpreadPackageIsLaidDown()
         {
@@ -182,16 +198,7 @@ namespace PackagingManager.Tests
             d.AddPackageType("P", "spread", "Box", 100, 300, 200, 400, 1, 60, 10, Direction.Length, true, false, true, true, PositioningType.Any, null, "PT", 1);
             d.AddItem("A", "a", 10, 100, 200, 300, 3, "Box", true, true, PositioningType.Any, "IT", 1);
             d.AddItemToOrder(d.AddOrder("O1", 1, true, "OR", 1), "A", 1, "OR", 1);
-            d.SetArrays();
-            d.ComputeReferenceValues();
-            var init = d.InitialSolution = new InitialSolution(d);
-            init.AddPackage("P");
-            init.AddItem(0, d.Items[0], "O1", 0, 0, 0, 100, 200, 300);
-            var file = Path.Combine(NewDir(), "in.json");
-            d.SerializeData(file);
-            var input = InputData.Deserialize(file);
-            input.AddInitialSol = true;
-            var s = new Solution(input);
+            var s = StartFromOnePackage(d, "P", init => init.AddItem(0, d.Items[0], "O1", 0, 0, 0, 100, 200, 300));
 
             Assert.True(new MoveHighItemInSpreadPackageUnit(0, 0).Work(s));
             var a = s.GetPackageArray().Single().Assignments.Single(x => x != null);
@@ -207,18 +214,12 @@ namespace PackagingManager.Tests
             d.AddPackageType("L", "large", "Box", 180, 800, 600, 600, 2, 60, 10, Direction.Length, false, false, true, true, PositioningType.Any, null, "PT", 2);
             d.AddItem("A", "a", 10, 300, 200, 150, 3, "Box", true, true, PositioningType.Rotatable, "IT", 1);
             d.AddItemToOrder(d.AddOrder("O1", 1, true, "OR", 1), "A", 4, "OR", 1);
-            d.SetArrays();
-            d.ComputeReferenceValues();
-            var init = d.InitialSolution = new InitialSolution(d);
-            init.AddPackage("L");
             var kept = new[] { (0, 0, 0), (0, 200, 0), (0, 0, 150) };
-            foreach (var (x, y, z) in kept.Concat(new[] { (500, 0, 0) }))
-                init.AddItem(0, d.Items[0], "O1", x, y, z, 300, 200, 150);
-            var file = Path.Combine(NewDir(), "in.json");
-            d.SerializeData(file);
-            var input = InputData.Deserialize(file);
-            input.AddInitialSol = true;
-            var s = new Solution(input);
+            var s = StartFromOnePackage(d, "L", init =>
+            {
+                foreach (var (x, y, z) in kept.Concat(new[] { (500, 0, 0) }))
+                    init.AddItem(0, d.Items[0], "O1", x, y, z, 300, 200, 150);
+            });
 
             Assert.True(new ChangeMaxIdleCapacityPackageTypeUnit(true).Work(s));
             var p = s.GetPackageArray().Single();
